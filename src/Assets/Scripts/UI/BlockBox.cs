@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class BlockBox : MonoBehaviour
+{
+
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
