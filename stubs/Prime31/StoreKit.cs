@@ -1,0 +1,42 @@
+// Stands in for Prime31's StoreKit plugin: every purchase answers unpaid unless a test has paid for the next one.
+using System;
+
+namespace Prime31
+{
+    public class StoreKitTransaction
+    {
+        public string productIdentifier;
+        public int quantity;
+    }
+
+    public static class StoreKitManager
+    {
+        public static event Action<StoreKitTransaction> purchaseSuccessfulEvent;
+        public static event Action<string> purchaseFailedEvent;
+
+        internal static void Answer(string productId, int quantity, bool paid)
+        {
+            if (paid)
+            {
+                if (purchaseSuccessfulEvent != null)
+                    purchaseSuccessfulEvent(new StoreKitTransaction { productIdentifier = productId, quantity = quantity });
+            }
+            else if (purchaseFailedEvent != null) purchaseFailedEvent("unpaid");
+        }
+    }
+
+    public static class StoreKitBinding
+    {
+        static bool payNext;
+
+        // For tests only: the next purchase (one) succeeds.
+        public static void PayNextPurchase() { payNext = true; }
+
+        public static void purchaseProduct(string productId, int quantity)
+        {
+            bool paid = payNext;
+            payNext = false;
+            StoreKitManager.Answer(productId, quantity, paid);
+        }
+    }
+}
