@@ -14,13 +14,13 @@ public class Player
 	{
 		Engine.LoadScene(scene);
 		Engine.Frame();
-		Changes();
 	}
 
 	public static void Main(string[] args)
 	{
 		Player player = new Player(args.Length > 0 ? args[0] : "menu");
-		Console.WriteLine("menu loaded; commands: click PATH, tap X Z, drag X1 Z1 X2 Z2, scroll AMOUNT, wait SECONDS, key escape, show [PATH], load SCENE, quit");
+		Console.WriteLine("commands: click PATH, tap X Z, drag X1 Z1 X2 Z2, scroll AMOUNT, wait SECONDS, key escape, show [PATH], load SCENE, quit");
+		Console.Write(player.Changes());
 		string line;
 		while(!Engine.QuitRequested && (line = Console.ReadLine()) != null) {
 			Console.Write(player.Do(line));
@@ -208,7 +208,7 @@ public class Player
 	}
 
 	// what changed on the screen (the UI's labels and sprites) since the last command
-	string Changes()
+	public string Changes()
 	{
 		StringBuilder all = new StringBuilder();
 		Walk(null, "", false, all);

@@ -65,7 +65,7 @@ public class UICheckbox : MonoBehaviour
     public GameObject eventReceiver;
     public string functionName = "OnActivate";
     public OnStateChange onStateChange;
-    bool mChecked = true;
+    [SerializeField] bool mChecked = true;
     bool mStarted;
 
     public bool isChecked { get { return mChecked; } set { Set(value); } }

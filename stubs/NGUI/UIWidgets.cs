@@ -14,7 +14,7 @@ public abstract class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-    string mText = "";
+    [SerializeField] string mText = "";
     public int lineWidth;
 
     public string text { get { return mText; } set { mText = value ?? ""; } }
@@ -22,8 +22,8 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-    string mSpriteName = "";
-    float mFillAmount = 1f;
+    [SerializeField] string mSpriteName = "";
+    [SerializeField] float mFillAmount = 1f;
 
     public string spriteName { get { return mSpriteName; } set { mSpriteName = value ?? ""; } }
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
