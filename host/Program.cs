@@ -191,11 +191,11 @@ public class Player
 	{
 		UILabel label = obj.GetComponent<UILabel>();
 		if(label != null) {
-			return ": \"" + label.text.Replace("\n", "\\n") + "\"";
+			return ": \"" + label.text.Replace("\n", "\\n") + "\"" + Tint(label.color);
 		}
 		UISprite sprite = obj.GetComponent<UISprite>();
 		if(sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) {
-			return " [" + sprite.spriteName + (sprite.fillAmount < 1 ? " " + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "") + "]";
+			return " [" + sprite.spriteName + (sprite.fillAmount < 1 ? " " + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "") + "]" + Tint(sprite.color);
 		}
 		if(!all) {
 			return null;
@@ -205,6 +205,17 @@ public class Player
 		}
 		Vector3 p = obj.position;
 		return string.Format(CultureInfo.InvariantCulture, " ({0:0.#}, {1:0.#}, {2:0.#})", p.x, p.y, p.z);
+	}
+
+	// a widget's colour when it is not white: #RRGGBB, and AA when not opaque
+	static string Tint(Color c)
+	{
+		float[] v = { c.r, c.g, c.b, c.a };
+		string hex = "";
+		for(int i = 0; i < (c.a < 1 ? 4 : 3); i++) {
+			hex += ((int) Math.Round(Mathf.Clamp01(v[i]) * 255)).ToString("X2");
+		}
+		return hex == "FFFFFF" ? "" : " #" + hex;
 	}
 
 	// what changed on the screen (the UI's labels and sprites) since the last command

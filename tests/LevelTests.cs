@@ -1,0 +1,222 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// issue 3: level 1 played from the menu, through the host's scenes
+public class LevelTests
+{
+	// campaign level 1 with the given hero (0: none), its instruction skipped
+	static Player Level1(int hero)
+	{
+		Play.NewEngine();
+		MapSelect.gameData = new GameData();
+		MapSelect.gameData.hero = hero;
+		Player player = new Player("defence");
+		player.Do("wait 1");
+		player.Do("click UI Root/Instruction/SkipButton");
+		return player;
+	}
+
+	static string Text(string path)
+	{
+		return Player.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static int Gold()
+	{
+		return int.Parse(Text("UI Root/WaveInfo/GoldText"));
+	}
+
+	static Enemy[] Enemies()
+	{
+		return GameManager.instance.enemyGroup.GetComponentsInChildren<Enemy>();
+	}
+
+	static void CallWave(Player player, string lane)
+	{
+		player.Do("click UI Root/IncommingGroup/" + lane);
+		player.Do("click UI Root/IncommingGroup/" + lane);
+	}
+
+	[Fact]
+	public void TheMenuPlaysMapOneInCampaign()
+	{
+		Player player = Play.Start("menu");
+		string board = player.Do("click UI Root/MapButtons/1");
+		Assert.Contains("BattleBoard/Name: \"Green Crossing\"", board);
+		Assert.Contains("BattleBoard/Description: \"A quiet farm road", board);
+		Assert.Equal(MapSelect.CAMPAIGN, MapSelect.mode);
+
+		player.Do("click UI Root/BattleBoard/BattleButton");
+		string hud = player.Do("wait 2");
+		Assert.Contains("HeartText: \"20\"", hud);
+		Assert.Contains("GoldText: \"500\"", hud);
+		Assert.Contains("WaveText: \"WAVE   0/8\"", hud);
+		Assert.True(Player.Find("UI Root/IncommingGroup/Lane0").activeSelf);
+		Assert.False(Player.Find("UI Root/IncommingGroup/Lane1").activeSelf);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ACalledWaveWalksItsLaneAndALeakCostsHearts()
+	{
+		Player player = Level1(0);
+		CallWave(player, "Lane0");
+		player.Do("wait 0.5");
+		Enemy first = Enemies()[0];
+		Assert.True(Vector3.Distance(first.transform.position, new Vector3(-66, 0, 40)) < 8);
+		player.Do("wait 3");
+		Assert.True(first.transform.position.x > -50);
+
+		player.Do("wait 30");
+		Assert.Equal("20", Text("UI Root/WaveInfo/HeartText"));
+		player.Do("wait 20");
+		Assert.True(int.Parse(Text("UI Root/WaveInfo/HeartText")) < 20);
+		Assert.Equal("WAVE   2/8", Text("UI Root/WaveInfo/WaveText"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void CallingAWaveEarlyPaysBonusGold()
+	{
+		Player player = Level1(0);
+		CallWave(player, "Lane0");
+		player.Do("wait 20");
+		int gold = Gold();
+		Assert.True(Player.Find("UI Root/IncommingGroup/Lane1").activeSelf);
+		CallWave(player, "Lane1");
+		Assert.Equal("WAVE   2/8", Text("UI Root/WaveInfo/WaveText"));
+		Assert.True(Gold() > gold);
+	}
+
+	[Fact]
+	public void ABuiltTowerShootsEnemiesForTheirBounty()
+	{
+		Player player = Level1(0);
+		player.Do("tap -36 24");
+		string board = player.Do("wait 0.5");
+		Assert.Contains("BuildBoard/Ranged/cost: \"70\"", board);
+		Assert.Contains("BuildBoard/Barrack/cost: \"70\"", board);
+		Assert.Contains("BuildBoard/Artillery/cost: \"100\"", board);
+		Assert.Contains("BuildBoard/Energy/cost: \"90\"", board);
+
+		player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+		player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+		Assert.Equal(430, Gold());
+		Assert.NotNull(Player.Find("UI Root/BuildBarGroup/BuildBar(Clone)"));
+		player.Do("wait " + (Building.BUILD_TIME + 0.5f));
+		Tower tower = Player.Find("BuildingGroup/EmptySlot/LMGTurret").GetComponent<Tower>();
+
+		CallWave(player, "Lane0");
+		player.Do("wait 30");
+		Assert.True(GameManager.instance.achievementData.enemiesCount > 0);
+		Assert.True(Gold() > 430);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ATowerDearerThanTheGoldIsRefused()
+	{
+		Player player = Level1(0);
+		// each new tower stands next to one already built, along the slot grid
+		string[] slots = { "-36 24", "-20 25", "6 25", "4 -5", "-20 -4", "-52 -26", "-10 -34" };
+		foreach(string slot in slots) {
+			player.Do("tap " + slot);
+			player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+			player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+			player.Do("wait " + (Building.BUILD_TIME + 0.5f));
+		}
+		Assert.Equal(10, Gold());
+		player.Do("tap 22 -35");
+		player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+		player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+		player.Do("wait " + (Building.BUILD_TIME + 0.5f));
+		Assert.Equal(10, Gold());
+		Assert.Equal(7, GameManager.instance.buildingGroup.GetComponentsInChildren<Tower>().Length);
+	}
+
+	// kills what comes until the result board shows
+	static void ClearWaves(Player player)
+	{
+		for(int i = 0; i < 400 && !GameManager.instance.resultBoard.gameObject.activeSelf; i++) {
+			foreach(Enemy enemy in Enemies()) {
+				if(enemy.gameManager != null) {
+					enemy.OnAttacked(100000);
+				}
+			}
+			player.Do("wait 1");
+			CloseBoard(player);
+		}
+	}
+
+	// the new-skill and new-enemy boards pause the game until closed
+	static void CloseBoard(Player player)
+	{
+		if(Player.Find("UI Root/NewEnemyBoard").activeSelf) {
+			player.Do("wait 0.5");
+			player.Do("click UI Root/NewEnemyBoard/CloseButton");
+		}
+	}
+
+	[Fact]
+	public void ClearingTheLastWaveWinsThreeStarsAndOpensMapTwo()
+	{
+		Player player = Level1(0);
+		string dir = Engine.PersistentDataPath;
+		CallWave(player, "Lane0");
+		ClearWaves(player);
+		ResultBoard result = GameManager.instance.resultBoard;
+		Assert.True(result.win);
+		Assert.Equal(3, result.star);
+		Assert.Equal("result_text_victory", result.resultText.spriteName);
+		Assert.True(GameManager.instance.score > 0);
+		Assert.Equal(3, MapSelect.gameData.maps[0].star);
+
+		Engine.Reset();
+		Engine.PersistentDataPath = dir;
+		MapSelect.gameData = null;
+		new Player("menu");
+		Assert.True(MapSelect.gameData.maps[1].enabled);
+		Assert.True(Player.Find("UI Root/MapButtons/2").GetComponent<UIImageButton>().enabled);
+	}
+
+	[Theory]
+	[InlineData(10, 2)]
+	[InlineData(9, 1)]
+	public void StarsGoByTheHeartsLeft(int hearts, int stars)
+	{
+		Player player = Level1(0);
+		CallWave(player, "Lane0");
+		player.Do("wait 1");
+		for(int lost = 20 - hearts; lost > 0; lost--) {
+			GameManager.instance.OnLostEnemy(Enemies()[0]);
+		}
+		ClearWaves(player);
+		Assert.Equal(stars, GameManager.instance.resultBoard.star);
+	}
+
+	[Fact]
+	public void LettingTheEnemiesThroughLosesAndTheButtonsReplayOrGoToTheMenu()
+	{
+		Player player = Level1(0);
+		CallWave(player, "Lane0");
+		for(int i = 0; i < 40 && !GameManager.instance.resultBoard.gameObject.activeSelf; i++) {
+			player.Do("wait 10");
+			CloseBoard(player);
+		}
+		Assert.Equal("0", Text("UI Root/WaveInfo/HeartText"));
+		Assert.False(GameManager.instance.resultBoard.win);
+		Assert.Equal("result_text_defeat", GameManager.instance.resultBoard.resultText.spriteName);
+
+		player.Do("click UI Root/ResultBoard/ReplayButton");
+		player.Do("wait 2");
+		Assert.Equal("WAVE   0/8", Text("UI Root/WaveInfo/WaveText"));
+		Assert.Equal("20", Text("UI Root/WaveInfo/HeartText"));
+
+		GameManager.instance.ShowResultBoard(false);
+		player.Do("wait 0.1");
+		player.Do("click UI Root/ResultBoard/NextButton");
+		player.Do("wait 2");
+		Assert.NotNull(Player.Find("UI Root/MapButtons/1"));
+	}
+}
