@@ -200,6 +200,10 @@ public class Player
 		if(!all) {
 			return null;
 		}
+		GUIText gui = obj.GetComponent<GUIText>();
+		if(gui != null) {
+			return ": \"" + (gui.text ?? "").Replace("\n", "\\n") + "\"";
+		}
 		if(InUI(obj)) {
 			return "";
 		}

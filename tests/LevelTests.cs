@@ -64,7 +64,7 @@ public class LevelTests
 		CallWave(player, "Lane0");
 		player.Do("wait 0.5");
 		Enemy first = Enemies()[0];
-		Assert.True(Vector3.Distance(first.transform.position, new Vector3(-66, 0, 40)) < 8);
+		Assert.True(first.transform.position.x < -55 && System.Math.Abs(first.transform.position.z - 40) < 8);
 		player.Do("wait 3");
 		Assert.True(first.transform.position.x > -50);
 

@@ -10,6 +10,7 @@ public static class Play
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Directory.CreateDirectory(dir);
 		Engine.PersistentDataPath = dir;
+		Random.seed = 1;
 		MapSelect.gameData = null;
 		MapSelect.level = 0;
 		MapSelect.mode = MapSelect.CAMPAIGN;

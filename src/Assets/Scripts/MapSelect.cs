@@ -25,6 +25,7 @@ public class MapSelect : MonoBehaviour
 	public EncyclopediaBoard encyclopediaBoard;
 	public AchievementsBoard achievementsBoard;
 	public InviteFriendsPanel inviteFriendsPanel;
+	public UILabel starText;
 
 	void Awake ()
 	{
@@ -57,6 +58,7 @@ public class MapSelect : MonoBehaviour
 				button.GetComponent <UIImageButton>().SetEnabled (gameData.maps [i].enabled);
 			}
 		}
+		starText.text = string.Empty + GameData.GetUnusedStar (slot);
 	}
 
 	public void OnMapButtonClick (GameObject button)

@@ -553,7 +553,7 @@ public void SetStun(float stunTime)
 
 public void SetSlow(float slowTime, int slowSpeed)
 {
-	if (slowSpeed > this.slowSpeed)
+	if (slowing && slowSpeed > this.slowSpeed)
 	{
 		return;
 	}

@@ -102,11 +102,13 @@ public class GameManager : MonoBehaviour {
 	void Start () {
 		Screen.sleepTimeout = 40;
 		Time.timeScale = 1;
+		audioPlaying.Clear();
     	LoadUnitConfig();
 		if(MapSelect.gameData == null) { /*if not select map */
 			MapSelect.gameData = new GameData(); 
 		}
 		achievementData = MapSelect.gameData.achievement;
+		UnitConfig.UpdateUpgradeConfig();
 		
 		InitLevel();
 		root = UIRoot.GetComponent<UIRoot>();

@@ -38,6 +38,7 @@ public class Barrack : Building {
 			spawnPoint = gameManager.GetMap().GetClosestPointInPath(transform.position);
 		}
 		UpdateBarrackConfig();
+		UpdateTechTree();
 		if (oldUnits != null){
 			for (int i = 0; i < MAX_UNIT_COUNT; i++){
 				if (oldUnits[i] != null){
@@ -94,7 +95,7 @@ public class Barrack : Building {
 			}
 			Dictionary<string, object> upgradeConfig = towerUpgradeConfig[i] as Dictionary<string, object>;
 			if (upgradeConfig.ContainsKey("health")){
-				bonusRof = (int)((long)upgradeConfig["health"]);
+				bonusHealth = (int)((long)upgradeConfig["health"]);
 			}
 			if (upgradeConfig.ContainsKey("armor")){
 				bonusArmor = (int)((long)upgradeConfig["armor"]);
