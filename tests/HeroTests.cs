@@ -230,7 +230,7 @@ public class HeroTests
 	[Fact]
 	public void EngineersMinesBlowUpUnderEnemiesAndFortifyArmsNearbySoldiers()
 	{
-		Player p = Start(3, out Hero hero, 10);
+		Player p = Start(3, out Hero hero, 7);
 		p.Do("click UI Root/HeroGroup/HeroButton");
 		p.Do("tap -5 11");
 		p.Do("wait 9");
@@ -243,6 +243,9 @@ public class HeroTests
 		p.Do("tap -30 14");
 		p.Do("wait 6");
 		Assert.Equal(3, Soldiers.Length);
+		Assert.All(Soldiers, s => Assert.True(s.armor == 1 && s.damageMin == 5));
+		hero.UpgradeLevel();
+		p.Do("wait 1.1");
 		Assert.All(Soldiers, s => Assert.True(s.armor == 2 && s.damageMin == 6));
 		p.Do("click UI Root/IncommingGroup/Lane0");
 		p.Do("click UI Root/IncommingGroup/Lane0");
@@ -296,6 +299,20 @@ public class HeroTests
 		Assert.Equal(Unit.KNOCKING_BACK, target.GetStatus());
 		p.Do("wait 0.2");
 		Assert.True(Vector3.Distance(target.transform.position, at) > 5);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AKnockBackPastTheLaneStartStopsThereAndTheEnemyWalksOn()
+	{
+		Player p = Fight(5, out Hero hero, false, 10, "-66 40");
+		WaitFor(p, () => hero.GetTarget() != null);
+		Enemy target = (Enemy) hero.GetTarget();
+		target.SetHealth(1000);
+		hero.GetComponent<KnockBack>().attackTime = 0;
+		p.Do("wait 2");
+		Assert.Equal(0, target.GetPathIndex());
+		Assert.NotEqual(Unit.KNOCKING_BACK, target.GetStatus());
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -20,6 +20,7 @@ public class Fortify : HeroSkill
 
 		public override void UpdateLevelData ()
 		{
+				UnBuff ();
 				var data = levelConfig [level - 1] as Dictionary<string, object>;
 				armor = (int)((long)data ["armor"]);
 				damage = (int)((long)data ["damage"]);

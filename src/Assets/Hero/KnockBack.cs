@@ -53,7 +53,7 @@ public class KnockBack : HeroSkill
 				current = o;
 			}
 		}
-		enemy.SetKnockBack (current + offset, ii);
+		enemy.SetKnockBack (current + offset, ii < 0 ? 0 : ii);
 		hero.SetTarget (null);
 	}
 }

@@ -85,6 +85,6 @@ public class MobilTurretSkill : Skill {
 		buildFinshObj.SetActive(true);
 		buildFinshObj.particleSystem.Play();
 		buildFinshObj.transform.position =point;
-		InactiveParticle(buildFinshObj,4f);
+		StartCoroutine(InactiveParticle(buildFinshObj,4f));
 	}
 }

@@ -124,6 +124,6 @@ public class OverchargeSkill : Skill{
 		particle.transform.Rotate(new Vector3(180,0,0));
 		renderer.lengthScale = Vector3.Distance(pos1,pos2)/p.startSize;
 		p.Play(true);
-		InactiveParticle(particle,0.5f);
+		StartCoroutine(InactiveParticle(particle,0.5f));
 	}
 }
