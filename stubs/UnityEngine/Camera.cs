@@ -49,9 +49,6 @@ namespace UnityEngine
 		static readonly Touch[] touches = new Touch[0];
 
 		public static Vector3 mousePosition { get; internal set; }
-		public static bool GetMouseButton(int button) => button == 0 && held;
-		public static bool GetMouseButtonDown(int button) => button == 0 && down;
-		public static bool GetMouseButtonUp(int button) => button == 0 && up;
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 		public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? scroll : 0;
 		public static int touchCount => touches.Length;

@@ -18,7 +18,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal object wait;
 		internal double until;
 		internal int frame;
@@ -65,17 +64,6 @@ namespace UnityEngine
 		static GameObject pressed, hovered;
 
 		public static GameObject[] Roots() => roots.ToArray();
-		public static GameObject FindPath(string path)
-		{
-			string[] parts = path.Split('/', 2);
-			foreach (GameObject r in roots)
-				if (r.name == parts[0])
-				{
-					Transform t = parts.Length == 1 ? r.transform : r.transform.Find(parts[1]);
-					if (t != null) return t.gameObject;
-				}
-			return null;
-		}
 
 		public static void MouseDown(Vector3 screen) { mouse = screen; mouseDown = mouseHeld = true; }
 		public static void MouseMove(Vector3 screen) { mouse = screen; }
@@ -221,7 +209,7 @@ namespace UnityEngine
 					if (b.destroyed) continue;
 					if (!b.live) { fresh.Add(b); continue; }
 					b.started = any = true;
-					if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e, null);
+					if (Call(b, "Start") is IEnumerator e) StartCoroutine(b, e);
 				}
 			}
 		}
@@ -313,14 +301,14 @@ namespace UnityEngine
 		static void Compact() => behaviours.RemoveAll(b => b.destroyed);
 
 		// -- coroutines
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (!owner.gameObject.scene || !owner.gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, routine = routine, method = method };
+			Coroutine c = new Coroutine { owner = owner, routine = routine };
 			routines.Add(c);
 			owner.routines++;
 			Step(c);
@@ -352,7 +340,7 @@ namespace UnityEngine
 			}
 			object y = c.routine.Current;
 			if (y is WaitForSeconds w) c.until = now + w.seconds;
-			else if (y is IEnumerator nested) y = StartCoroutine(c.owner, nested, null);
+			else if (y is IEnumerator nested) y = StartCoroutine(c.owner, nested);
 			c.wait = y;
 		}
 		internal static void Finish(Coroutine c)

@@ -51,12 +51,6 @@ namespace UnityEngine
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 	}
 
-	public struct Vector4
-	{
-		public float x, y, z, w;
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-	}
-
 	public struct Quaternion
 	{
 		public float x, y, z, w;

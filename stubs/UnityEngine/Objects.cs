@@ -204,17 +204,10 @@ namespace UnityEngine
 		[NonSerialized] internal bool awoken, started, live;
 		[NonSerialized] internal int routines;
 
-		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-		public Coroutine StartCoroutine(string methodName, object value = null) =>
-			Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, value), methodName);
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in Engine.routines) if (c.owner == this && c.method == methodName) Engine.Finish(c);
-		}
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public void StopAllCoroutines()
 		{
 			if (routines > 0) foreach (Coroutine c in Engine.routines) if (c.owner == this) Engine.Finish(c);
 		}
-		public static void print(object message) => Debug.Log(message);
 	}
 }

@@ -38,10 +38,6 @@ namespace UnityEngine
 			s.start = Engine.now;
 			return true;
 		}
-		public void CrossFade(string animation) => Play(animation);
-		public void Stop() { foreach (AnimationState s in States) s.playing = false; }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing && s.time < s.length; }
-		public bool isPlaying => States.Any(s => IsPlaying(s.name));
 	}
 
 	[RequireComponent(typeof(ParticleSystemRenderer))]
@@ -52,7 +48,6 @@ namespace UnityEngine
 		[NonSerialized] bool playing;
 		public bool isPlaying => playing;
 		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Family(withChildren)) p.playing = true; }
-		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Family(withChildren)) p.playing = false; }
 		public void Simulate(float t, bool withChildren = true, bool restart = true) { foreach (ParticleSystem p in Family(withChildren)) p.playing = false; }
 		IEnumerable<ParticleSystem> Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 	}
@@ -75,7 +70,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 		public void Play() => isPlaying = clip != null;
-		public void Stop() => isPlaying = false;
 	}
 
 	public static class Handheld
