@@ -10,12 +10,7 @@ public class EnemyTests
 	// campaign level 1 without a hero, its instruction skipped; no wave called
 	static Player Level(bool fog = false)
 	{
-		Play.NewEngine();
-		MapSelect.gameData = new GameData();
-		MapSelect.gameData.hero = 0;
-		Player player = new Player("defence");
-		player.Do("wait 1");
-		player.Do("click UI Root/Instruction/SkipButton");
+		Player player = Play.Level1(0);
 		GameManager.instance.fow.UpdateFog = fog;
 		return player;
 	}
@@ -51,7 +46,7 @@ public class EnemyTests
 
 	static int Count(string name)
 	{
-		return GameManager.instance.enemyGroup.GetComponentsInChildren<Enemy>().Count(e => e.name == name && !e.IsDied());
+		return Play.Enemies().Count(e => e.name == name && !e.IsDied());
 	}
 
 	static bool Shown(Component u, string particle)
@@ -73,9 +68,7 @@ public class EnemyTests
 
 	static Tower BuildTower(Player p, string slotXZ)
 	{
-		p.Do("tap " + slotXZ);
-		p.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
-		p.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+		Play.Build(p, "tap " + slotXZ, "Ranged");
 		p.Do("wait 3");
 		return GameManager.instance.buildingGroup.GetComponentInChildren<Tower>();
 	}
@@ -140,7 +133,7 @@ public class EnemyTests
 		p.Do("wait 1.5");
 		Assert.Equal(7, necro.GetSpeed());
 		Assert.Equal(4, Count("Crawler"));
-		Enemy crawler = GameManager.instance.enemyGroup.GetComponentsInChildren<Enemy>().First(e => e.name == "Crawler");
+		Enemy crawler = Play.Enemies().First(e => e.name == "Crawler");
 		Assert.Same(necro.GetPath(), crawler.GetPath());
 		p.Do("wait 12");
 		Assert.Equal(6, Count("Crawler"));
@@ -256,7 +249,7 @@ public class EnemyTests
 		Assert.Equal(30, brute.health);
 		brute.OnAttacked(60, 0);
 		Assert.True(brute.IsDied());
-		Assert.Equal("518", Player.Find("UI Root/WaveInfo/GoldText").GetComponent<UILabel>().text);
+		Assert.Equal("518", Play.Text("UI Root/WaveInfo/GoldText"));
 	}
 
 	[Fact]
@@ -308,15 +301,14 @@ public class EnemyTests
 		AchievementData data = GameManager.instance.achievementData;
 		Assert.Equal(1, data.bossCount);
 		Assert.True(data.completed[AchievementData.NUTS_AND_BOLTS]);
-		Assert.Equal("Scrap Metal", Player.Find("UI Root/Achievement/Name").GetComponent<UILabel>().text);
+		Assert.Equal("Scrap Metal", Play.Text("UI Root/Achievement/Name"));
 	}
 
 	[Fact]
 	public void ANewEnemysButtonShowsItsBoardAndPausesTheGame()
 	{
 		Player p = Level(true);
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		Play.CallWave(p);
 		Assert.Contains("UI Root/NewEnemyGroup/Grunt/Icon [Grunt]", p.Do("wait 1"));
 		Assert.Equal(55, Player.Find("UI Root/NewEnemyGroup/Grunt").transform.localPosition.x, 1);
 		string board = p.Do("click UI Root/NewEnemyGroup/Grunt/Button");
@@ -354,8 +346,7 @@ public class EnemyTests
 	public void TheFogHidesEnemiesUntilARevealerComesNear()
 	{
 		Player p = Level(true);
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		Play.CallWave(p);
 		p.Do("wait 0.5");
 		Enemy grunt = GameManager.instance.enemyGroup.GetComponentInChildren<Enemy>();
 		Assert.False(grunt.IsShowed());

@@ -7,7 +7,6 @@ using Xunit;
 public class HeroTests
 {
 	static GameManager Game => GameManager.instance;
-	static Enemy[] Enemies => Game.enemyGroup.GetComponentsInChildren<Enemy>();
 	static AllyUnit[] Soldiers => Game.allyGroup.GetComponentsInChildren<AllyUnit>();
 	static bool Shown(string path) => Player.Find(path).activeSelf;
 	static float Fill(string path) => Player.Find(path).GetComponent<UISprite>().fillAmount;
@@ -15,12 +14,7 @@ public class HeroTests
 	// level 1 with hero id (GameData.hero) raised to the given level, its instruction skipped
 	static Player Start(int id, out Hero hero, int level = 1)
 	{
-		Play.NewEngine();
-		MapSelect.gameData = new GameData();
-		MapSelect.gameData.hero = id;
-		Player p = new Player("defence");
-		p.Do("wait 1");
-		p.Do("click UI Root/Instruction/SkipButton");
+		Player p = Play.Level1(id);
 		hero = Player.Find(Hero.HERO_NAMES[id - 1]).GetComponent<Hero>();
 		while(hero.level < level) {
 			hero.UpgradeLevel();
@@ -38,29 +32,24 @@ public class HeroTests
 		p.Do("click UI Root/HeroGroup/HeroButton");
 		p.Do("tap " + at);
 		p.Do("wait 10");
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		Play.CallWave(p);
 		return p;
 	}
 
 	// a barrack on slot 1: its soldiers stand on lane 0 around (-30, 10)
 	static void BuildBarrack(Player p)
 	{
-		p.Do("click BuildingGroup/EmptySlot");
-		p.Do("click UI Root/IngameBoards/BuildBoard/Barrack");
-		p.Do("click UI Root/IngameBoards/BuildBoard/Barrack");
+		Play.Build(p, "click BuildingGroup/EmptySlot", "Barrack");
 	}
 
 	static void WaitFor(Player p, System.Func<bool> done, float seconds = 40)
 	{
-		for(float t = 0; t < seconds && !done(); t += 0.2f) {
-			p.Do("wait 0.2");
-		}
+		Play.WaitFor(p, done, seconds, 0.2f);
 		Assert.True(done());
 	}
 
 	static Enemy[] Near(Hero hero, float radius) =>
-		Enemies.Where(e => Vector3.Distance(e.transform.position, hero.transform.position) <= radius).ToArray();
+		Play.Enemies().Where(e => Vector3.Distance(e.transform.position, hero.transform.position) <= radius).ToArray();
 
 	[Fact]
 	public void TheChosenHeroSpawnsAtLaneZerosEndWithHisIconLevelAndTutorial()
@@ -119,8 +108,7 @@ public class HeroTests
 		p.Do("click UI Root/HeroGroup/HeroButton");
 		p.Do("tap -30 40");
 		p.Do("wait 10");
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		Play.CallWave(p);
 		WaitFor(p, () => hero.experian > 0);
 		p.Do("wait 0.1");
 		Assert.True(hero.health < 180);
@@ -130,7 +118,7 @@ public class HeroTests
 		hero.experian = 60;
 		WaitFor(p, () => hero.level == 2);
 		p.Do("wait 0.1");
-		Assert.Equal("2", Player.Find("UI Root/HeroGroup/LevelText").GetComponent<UILabel>().text);
+		Assert.Equal("2", Play.Text("UI Root/HeroGroup/LevelText"));
 		Assert.True(hero.experian < 60 && hero.GetHealthMax() == 205);
 		Assert.NotNull(hero.GetComponent<Feast>());
 		Assert.True(Shown("Assault/Feast"));
@@ -162,10 +150,9 @@ public class HeroTests
 	public void ExperienceLevelsUpOnlyPastTheLevelsMarkAndStopsAtTheLastLevel()
 	{
 		Player p = Start(1, out Hero hero);
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		Play.CallWave(p);
 		p.Do("wait 0.5");
-		Enemy grunt = Enemies[0];
+		Enemy grunt = Play.Enemies()[0];
 		while(hero.experian < 60) {
 			hero.OnKillEnemy(grunt);
 		}
@@ -198,7 +185,7 @@ public class HeroTests
 		p.Do("wait 9");
 		Assert.All(Soldiers, s => Assert.Equal(1f, s.rof, 3));
 
-		Enemy grunt = Enemies[0];
+		Enemy grunt = Play.Enemies()[0];
 		grunt.health = 1;
 		hero.health = 100;
 		hero.StartCoroutine(hero.Attack(grunt));
@@ -247,8 +234,7 @@ public class HeroTests
 		hero.UpgradeLevel();
 		p.Do("wait 1.1");
 		Assert.All(Soldiers, s => Assert.True(s.armor == 2 && s.damageMin == 6));
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		Play.CallWave(p);
 		WaitFor(p, () => mines[0] == null, 20); // an enemy set it off: its own timer (30 s) has not run out yet
 
 		p.Do("click UI Root/HeroGroup/HeroButton");
@@ -320,14 +306,14 @@ public class HeroTests
 	public void MarksmansSnippingHitsAnEnemyAnywhereAndMultiShotFiresAtSeveral()
 	{
 		Player p = Fight(6, out Hero hero, false, 2, "-30 40");
-		WaitFor(p, () => Enemies.Length > 0);
-		Enemy far = Enemies[0];
+		WaitFor(p, () => Play.Enemies().Length > 0);
+		Enemy far = Play.Enemies()[0];
 		hero.GetComponent<Snipping>().attackTime = 0;
 		p.Do("wait 0.1");
 		Assert.True(far.IsDied());
 
 		WaitFor(p, () => Near(hero, 24).Length > 1);
-		Enemy[] all = Enemies;
+		Enemy[] all = Play.Enemies();
 		int[] health = all.Select(e => e.health).ToArray();
 		hero.GetComponent<MultiShot>().attackTime = 0;
 		p.Do("wait 0.6");

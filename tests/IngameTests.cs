@@ -6,8 +6,6 @@ public class IngameTests
 {
 	static GameManager Game => GameManager.instance;
 	static GameObject UI(string path) => Player.Find("UI Root/" + path);
-	static string Text(string path) => UI(path).GetComponent<UILabel>().text;
-	static int Gold => int.Parse(Text("WaveInfo/GoldText"));
 	static string Slot(int n) => "BuildingGroup/EmptySlot" + (n > 1 ? "#" + n : "");
 
 	// level 1 of the defence scene in that mode, the campaign's instruction skipped
@@ -27,15 +25,7 @@ public class IngameTests
 	// builds on that slot and waits the build out (wait 0: the build bar is still up)
 	static string Build(Player p, int slot, string type, float wait = 1.2f)
 	{
-		p.Do("click " + Slot(slot));
-		p.Do("click UI Root/IngameBoards/BuildBoard/" + type);
-		return p.Do("click UI Root/IngameBoards/BuildBoard/" + type) + (wait > 0 ? p.Do("wait " + wait) : "");
-	}
-
-	static void CallWave(Player p)
-	{
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		return Play.Build(p, "click " + Slot(slot), type) + (wait > 0 ? p.Do("wait " + wait) : "");
 	}
 
 	// where a HealthBar or BuildBar puts itself for a world point (UIRoot's 640 rows)
@@ -96,7 +86,7 @@ public class IngameTests
 		Assert.Contains("BarrackInfo/Reborn: \"\"", shown);
 
 		p.Do("tap -10 -10");
-		CallWave(p);
+		Play.CallWave(p);
 		Transform enemies = Player.Find("EnemyGroup").transform;
 		int seen = -1;
 		for(int i = 0; i < 60 && seen < 0; i++) {
@@ -151,7 +141,7 @@ public class IngameTests
 		portal.OnAttacked(30);
 		Assert.Equal(Color.red, bar.bar.color);
 
-		CallWave(p);
+		Play.CallWave(p);
 		p.Do("wait 1");
 		Enemy grunt = Player.Find("EnemyGroup").GetComponentInChildren<Enemy>();
 		grunt.OnAttacked(12);
@@ -170,17 +160,15 @@ public class IngameTests
 	public void AnEarlyCallPaysAGoldBonusAndBuildBarsCountDown()
 	{
 		Player p = Level();
-		CallWave(p);
+		Play.CallWave(p);
 		Assert.Null(UI("HealthBarGroup").GetComponentInChildren<GoldIncome>());
-		for(int i = 0; i < 30 && !UI("IncommingGroup").activeSelf; i++) {
-			p.Do("wait 1");
-		}
-		int gold = Gold;
-		CallWave(p);
+		Play.WaitFor(p, () => UI("IncommingGroup").activeSelf, 30);
+		int gold = Play.Gold();
+		Play.CallWave(p);
 		GoldIncome income = UI("HealthBarGroup").GetComponentInChildren<GoldIncome>();
 		int bonus = int.Parse(income.label.text);
 		Assert.True(bonus > 0);
-		Assert.Equal(gold + bonus, Gold);
+		Assert.Equal(gold + bonus, Play.Gold());
 		Assert.Equal(1, Game.achievementData.incommingCount);
 		p.Do("wait 1.1");
 		Assert.True(income == null);
@@ -203,7 +191,7 @@ public class IngameTests
 			p.Do("click UI Root/NewEnemyBoard/CloseButton");
 			Assert.Equal(1, Time.timeScale);
 		}
-		Assert.Equal("Tesla Port", Text("NewEnemyBoard/Name"));
+		Assert.Equal("Tesla Port", Play.Text("UI Root/NewEnemyBoard/Name"));
 		p.Do("wait 1");
 		Assert.False(UI("NewEnemyBoard").activeSelf);
 		Assert.Equal(new[] { 5, 5, 5, 5 }, MapSelect.gameData.encyclopedia.towers);
@@ -255,7 +243,7 @@ public class IngameTests
 	public void EachCounterCompletesItsAchievementAtItsValueOnce()
 	{
 		Player p = Level();
-		CallWave(p);
+		Play.CallWave(p);
 		GameObject popup = UI("Achievement");
 		(string, int)[] counters = {
 			("OnAllyRegen", AchievementData.DIE_HARD), ("OnSpawnAllyUnit", AchievementData.G_I_JOE),
@@ -277,7 +265,7 @@ public class IngameTests
 				Assert.True(Game.achievementData.completed[id] == i >= value, call + " " + i);
 				Assert.True(popup.activeSelf == (i == value), call + " " + i);
 			}
-			Assert.Equal(UnitConfig.GetAchievementName(id), Text("Achievement/Name"));
+			Assert.Equal(UnitConfig.GetAchievementName(id), Play.Text("UI Root/Achievement/Name"));
 		}
 	}
 
@@ -286,7 +274,7 @@ public class IngameTests
 	{
 		Player p = Level();
 		AchievementData.sellTowerMatchCount = 4;
-		CallWave(p);
+		Play.CallWave(p);
 		Game.GetBonusGold(1000);
 		Build(p, 3, "Ranged");
 		for(int i = 1; i <= 5; i++) {
@@ -307,9 +295,9 @@ public class IngameTests
 		p.Do("wait 0.1");
 		Enemy[] enemies = Player.Find("EnemyGroup").GetComponentsInChildren<Enemy>();
 		enemies[0].Killed();
-		Assert.Equal("First Kill", Text("Achievement/Name"));
+		Assert.Equal("First Kill", Play.Text("UI Root/Achievement/Name"));
 		enemies[1].Killed();
-		Assert.Equal("Scrap Metal", Text("Achievement/Name"));
+		Assert.Equal("Scrap Metal", Play.Text("UI Root/Achievement/Name"));
 		Assert.Equal(2, Game.achievementData.enemiesCount);
 		Assert.Equal(1, Game.achievementData.bossCount);
 		Assert.True(Game.achievementData.completed[AchievementData.NUTS_AND_BOLTS]);
@@ -346,7 +334,7 @@ public class IngameTests
 		p.Do("click UI Root/PauseButton");
 		p.Do("click UI Root/MenuIngame/RestartButton");
 		p.Do("wait 1");
-		Assert.Equal("500", Text("WaveInfo/GoldText"));
+		Assert.Equal("500", Play.Text("UI Root/WaveInfo/GoldText"));
 		Assert.True(UI("Instruction").activeSelf);
 		p.Do("click UI Root/Instruction/SkipButton");
 		p.Do("click UI Root/PauseButton");
@@ -373,7 +361,7 @@ public class IngameTests
 		p.Do("scroll -100");
 		Assert.Equal(183, cam.position.y, 2);
 
-		CallWave(p);
+		Play.CallWave(p);
 		p.Do("wait 3");
 		Assert.Matches("FPSCounter: \"Count: \\d+ FPS: 30\\\\nTime: [23]\"", p.Do("show FPSCounter"));
 	}

@@ -5,39 +5,6 @@ using Xunit;
 // issue 3: level 1 played from the menu, through the host's scenes
 public class LevelTests
 {
-	// campaign level 1 with the given hero (0: none), its instruction skipped
-	static Player Level1(int hero)
-	{
-		Play.NewEngine();
-		MapSelect.gameData = new GameData();
-		MapSelect.gameData.hero = hero;
-		Player player = new Player("defence");
-		player.Do("wait 1");
-		player.Do("click UI Root/Instruction/SkipButton");
-		return player;
-	}
-
-	static string Text(string path)
-	{
-		return Player.Find(path).GetComponent<UILabel>().text;
-	}
-
-	static int Gold()
-	{
-		return int.Parse(Text("UI Root/WaveInfo/GoldText"));
-	}
-
-	static Enemy[] Enemies()
-	{
-		return GameManager.instance.enemyGroup.GetComponentsInChildren<Enemy>();
-	}
-
-	static void CallWave(Player player, string lane)
-	{
-		player.Do("click UI Root/IncommingGroup/" + lane);
-		player.Do("click UI Root/IncommingGroup/" + lane);
-	}
-
 	[Fact]
 	public void TheMenuPlaysMapOneInCampaign()
 	{
@@ -60,39 +27,39 @@ public class LevelTests
 	[Fact]
 	public void ACalledWaveWalksItsLaneAndALeakCostsHearts()
 	{
-		Player player = Level1(0);
-		CallWave(player, "Lane0");
+		Player player = Play.Level1(0);
+		Play.CallWave(player, "Lane0");
 		player.Do("wait 0.5");
-		Enemy first = Enemies()[0];
+		Enemy first = Play.Enemies()[0];
 		Assert.True(first.transform.position.x < -55 && System.Math.Abs(first.transform.position.z - 40) < 8);
 		player.Do("wait 3");
 		Assert.True(first.transform.position.x > -50);
 
 		player.Do("wait 30");
-		Assert.Equal("20", Text("UI Root/WaveInfo/HeartText"));
+		Assert.Equal("20", Play.Text("UI Root/WaveInfo/HeartText"));
 		player.Do("wait 20");
-		Assert.True(int.Parse(Text("UI Root/WaveInfo/HeartText")) < 20);
-		Assert.Equal("WAVE   2/8", Text("UI Root/WaveInfo/WaveText"));
+		Assert.True(int.Parse(Play.Text("UI Root/WaveInfo/HeartText")) < 20);
+		Assert.Equal("WAVE   2/8", Play.Text("UI Root/WaveInfo/WaveText"));
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
 	public void CallingAWaveEarlyPaysBonusGold()
 	{
-		Player player = Level1(0);
-		CallWave(player, "Lane0");
+		Player player = Play.Level1(0);
+		Play.CallWave(player, "Lane0");
 		player.Do("wait 20");
-		int gold = Gold();
+		int gold = Play.Gold();
 		Assert.True(Player.Find("UI Root/IncommingGroup/Lane1").activeSelf);
-		CallWave(player, "Lane1");
-		Assert.Equal("WAVE   2/8", Text("UI Root/WaveInfo/WaveText"));
-		Assert.True(Gold() > gold);
+		Play.CallWave(player, "Lane1");
+		Assert.Equal("WAVE   2/8", Play.Text("UI Root/WaveInfo/WaveText"));
+		Assert.True(Play.Gold() > gold);
 	}
 
 	[Fact]
 	public void ABuiltTowerShootsEnemiesForTheirBounty()
 	{
-		Player player = Level1(0);
+		Player player = Play.Level1(0);
 		player.Do("tap -36 24");
 		string board = player.Do("wait 0.5");
 		Assert.Contains("BuildBoard/Ranged/cost: \"70\"", board);
@@ -102,36 +69,32 @@ public class LevelTests
 
 		player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
 		player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
-		Assert.Equal(430, Gold());
+		Assert.Equal(430, Play.Gold());
 		Assert.NotNull(Player.Find("UI Root/BuildBarGroup/BuildBar(Clone)"));
 		player.Do("wait " + (Building.BUILD_TIME + 0.5f));
 		Tower tower = Player.Find("BuildingGroup/EmptySlot/LMGTurret").GetComponent<Tower>();
 
-		CallWave(player, "Lane0");
+		Play.CallWave(player, "Lane0");
 		player.Do("wait 30");
 		Assert.True(GameManager.instance.achievementData.enemiesCount > 0);
-		Assert.True(Gold() > 430);
+		Assert.True(Play.Gold() > 430);
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
 	public void ATowerDearerThanTheGoldIsRefused()
 	{
-		Player player = Level1(0);
+		Player player = Play.Level1(0);
 		// each new tower stands next to one already built, along the slot grid
 		string[] slots = { "-36 24", "-20 25", "6 25", "4 -5", "-20 -4", "-52 -26", "-10 -34" };
 		foreach(string slot in slots) {
-			player.Do("tap " + slot);
-			player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
-			player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+			Play.Build(player, "tap " + slot, "Ranged");
 			player.Do("wait " + (Building.BUILD_TIME + 0.5f));
 		}
-		Assert.Equal(10, Gold());
-		player.Do("tap 22 -35");
-		player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
-		player.Do("click UI Root/IngameBoards/BuildBoard/Ranged");
+		Assert.Equal(10, Play.Gold());
+		Play.Build(player, "tap 22 -35", "Ranged");
 		player.Do("wait " + (Building.BUILD_TIME + 0.5f));
-		Assert.Equal(10, Gold());
+		Assert.Equal(10, Play.Gold());
 		Assert.Equal(7, GameManager.instance.buildingGroup.GetComponentsInChildren<Tower>().Length);
 	}
 
@@ -139,7 +102,7 @@ public class LevelTests
 	static void ClearWaves(Player player)
 	{
 		for(int i = 0; i < 400 && !GameManager.instance.resultBoard.gameObject.activeSelf; i++) {
-			foreach(Enemy enemy in Enemies()) {
+			foreach(Enemy enemy in Play.Enemies()) {
 				if(enemy.gameManager != null) {
 					enemy.OnAttacked(100000);
 				}
@@ -161,9 +124,9 @@ public class LevelTests
 	[Fact]
 	public void ClearingTheLastWaveWinsThreeStarsAndOpensMapTwo()
 	{
-		Player player = Level1(0);
+		Player player = Play.Level1(0);
 		string dir = Engine.PersistentDataPath;
-		CallWave(player, "Lane0");
+		Play.CallWave(player, "Lane0");
 		ClearWaves(player);
 		ResultBoard result = GameManager.instance.resultBoard;
 		Assert.True(result.win);
@@ -185,11 +148,11 @@ public class LevelTests
 	[InlineData(9, 1)]
 	public void StarsGoByTheHeartsLeft(int hearts, int stars)
 	{
-		Player player = Level1(0);
-		CallWave(player, "Lane0");
+		Player player = Play.Level1(0);
+		Play.CallWave(player, "Lane0");
 		player.Do("wait 1");
 		for(int lost = 20 - hearts; lost > 0; lost--) {
-			GameManager.instance.OnLostEnemy(Enemies()[0]);
+			GameManager.instance.OnLostEnemy(Play.Enemies()[0]);
 		}
 		ClearWaves(player);
 		Assert.Equal(stars, GameManager.instance.resultBoard.star);
@@ -198,20 +161,20 @@ public class LevelTests
 	[Fact]
 	public void LettingTheEnemiesThroughLosesAndTheButtonsReplayOrGoToTheMenu()
 	{
-		Player player = Level1(0);
-		CallWave(player, "Lane0");
+		Player player = Play.Level1(0);
+		Play.CallWave(player, "Lane0");
 		for(int i = 0; i < 40 && !GameManager.instance.resultBoard.gameObject.activeSelf; i++) {
 			player.Do("wait 10");
 			CloseBoard(player);
 		}
-		Assert.Equal("0", Text("UI Root/WaveInfo/HeartText"));
+		Assert.Equal("0", Play.Text("UI Root/WaveInfo/HeartText"));
 		Assert.False(GameManager.instance.resultBoard.win);
 		Assert.Equal("result_text_defeat", GameManager.instance.resultBoard.resultText.spriteName);
 
 		player.Do("click UI Root/ResultBoard/ReplayButton");
 		player.Do("wait 2");
-		Assert.Equal("WAVE   0/8", Text("UI Root/WaveInfo/WaveText"));
-		Assert.Equal("20", Text("UI Root/WaveInfo/HeartText"));
+		Assert.Equal("WAVE   0/8", Play.Text("UI Root/WaveInfo/WaveText"));
+		Assert.Equal("20", Play.Text("UI Root/WaveInfo/HeartText"));
 
 		GameManager.instance.ShowResultBoard(false);
 		player.Do("wait 0.1");

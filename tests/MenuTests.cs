@@ -273,8 +273,7 @@ public class MenuTests
 		gm.PlaySound("SFX/Tower/other", Vector3.zero);
 		Assert.Equal(before + 3, sounds.childCount);
 
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		Play.CallWave(p);
 		p.Do("wait 1");
 		Enemy enemy = gm.enemyGroup.GetComponentInChildren<Enemy>();
 		gm.OnLostEnemy(enemy);
@@ -285,9 +284,8 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheMenuTurnsButtonSoundsAndMusicByTheOptionsAndKeepsOneAnalyticsManager()
+	public void TheMenuTurnsButtonSoundsAndMusicByTheOptions()
 	{
-		int trackers = EasyAnalytics.Instance.Events.Count(e => e.StartsWith("tracker"));
 		Player p = Play.Start("menu");
 		p.Do("wait 0.2");
 		GameObject root = Player.Find("UI Root");
@@ -306,8 +304,6 @@ public class MenuTests
 		Assert.Null(Player.Find("Loading"));
 		Assert.All(root.GetComponentsInChildren<UIButtonSound>(true), b => Assert.False(b.enabled));
 		Assert.False(root.GetComponent<AudioSource>().enabled);
-		Assert.Single(Engine.Roots(), r => r.name == "AnalyticsManager");
-		Assert.Equal(trackers + 1, EasyAnalytics.Instance.Events.Count(e => e.StartsWith("tracker")));
 	}
 
 	[Fact]

@@ -26,4 +26,54 @@ public static class Play
 		player.Changes();
 		return player;
 	}
+
+	// campaign level 1 with the given hero (GameData.hero, 0: none), its instruction skipped
+	public static Player Level1(int hero)
+	{
+		NewEngine();
+		MapSelect.gameData = new GameData();
+		MapSelect.gameData.hero = hero;
+		Player player = new Player("defence");
+		player.Do("wait 1");
+		player.Do("click UI Root/Instruction/SkipButton");
+		return player;
+	}
+
+	public static string Text(string path)
+	{
+		return Player.Find(path).GetComponent<UILabel>().text;
+	}
+
+	public static int Gold()
+	{
+		return int.Parse(Text("UI Root/WaveInfo/GoldText"));
+	}
+
+	public static Enemy[] Enemies()
+	{
+		return GameManager.instance.enemyGroup.GetComponentsInChildren<Enemy>();
+	}
+
+	// the incoming button of that lane clicked twice (mark, then call)
+	public static void CallWave(Player player, string lane = "Lane0")
+	{
+		player.Do("click UI Root/IncommingGroup/" + lane);
+		player.Do("click UI Root/IncommingGroup/" + lane);
+	}
+
+	// the slot picked (pick: "tap X Z" or "click PATH"), then the build board's button clicked twice (mark, then build); what the last click shows
+	public static string Build(Player player, string pick, string type)
+	{
+		player.Do(pick);
+		player.Do("click UI Root/IngameBoards/BuildBoard/" + type);
+		return player.Do("click UI Root/IngameBoards/BuildBoard/" + type);
+	}
+
+	// waits step by step until done holds, for at most that many seconds
+	public static void WaitFor(Player player, System.Func<bool> done, float seconds, float step = 1)
+	{
+		for(float t = 0; t < seconds && !done(); t += step) {
+			player.Do("wait " + step.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		}
+	}
 }

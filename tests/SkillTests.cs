@@ -12,7 +12,6 @@ public class SkillTests
 	static bool Selected(string skill) => Bar(skill).FindChild("Background").GetComponent<UISprite>().spriteName == "skill_bottom_selected";
 	static float Charge(string skill) => Bar(skill).FindChild("Top").GetComponent<UISprite>().fillAmount;
 	static T[] All<T>() where T : Component => Engine.Roots().SelectMany(r => r.GetComponentsInChildren<T>()).ToArray();
-	static Enemy[] Enemies => Game.enemyGroup.GetComponentsInChildren<Enemy>();
 	static SkillAllyUnit[] Troops => Game.allyGroup.GetComponentsInChildren<SkillAllyUnit>();
 	static string Tap(Vector3 at) => System.FormattableString.Invariant($"tap {at.x} {at.z}");
 
@@ -39,11 +38,8 @@ public class SkillTests
 	// waits for the incoming-wave button, then calls the wave with it
 	static void CallWave(Player p)
 	{
-		for(int i = 0; i < 40 && !Player.Find("UI Root/IncommingGroup").activeSelf; i++) {
-			p.Do("wait 1");
-		}
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
+		Play.WaitFor(p, () => Player.Find("UI Root/IncommingGroup").activeSelf, 40);
+		Play.CallWave(p);
 	}
 
 	[Fact]
@@ -70,7 +66,7 @@ public class SkillTests
 			if(wave == 3 || wave == 6) {
 				string skill = wave == 3 ? "ShockTroop" : "Bombard";
 				Assert.Equal(-270, Bar(skill).localPosition.y);
-				Assert.Equal(wave == 3 ? "Shock Troops" : "Bombard", Player.Find("UI Root/NewEnemyBoard/Name").GetComponent<UILabel>().text);
+				Assert.Equal(wave == 3 ? "Shock Troops" : "Bombard", Play.Text("UI Root/NewEnemyBoard/Name"));
 				p.Do("click UI Root/NewEnemyBoard/CloseButton");
 			} else {
 				Assert.False(Player.Find("UI Root/NewEnemyBoard").activeSelf);
@@ -112,14 +108,14 @@ public class SkillTests
 	{
 		Player p = Battle(bombard: 3);
 		p.Do("wait 4");
-		Enemy first = Enemies.OrderBy(e => e.transform.position.x).Last();
+		Enemy first = Play.Enemies().OrderBy(e => e.transform.position.x).Last();
 		int health = first.health;
 		p.Do("click UI Root/SkillGroup/Bombard");
 		p.Do(Tap(first.transform.position));
 		p.Do("wait 2");
 		Assert.True(first == null || first.health < health);
 		Assert.Equal(4, All<BurnArea>().Length);
-		var before = Enemies.ToDictionary(e => e, e => e.health);
+		var before = Play.Enemies().ToDictionary(e => e, e => e.health);
 		p.Do("wait 3.2");
 		Assert.Contains(before.Keys, e => e == null || e.health < before[e]);
 		Assert.Empty(All<BurnArea>());
@@ -131,7 +127,7 @@ public class SkillTests
 	{
 		Player p = Battle(0, 0, Skill.OVERCHARGE);
 		p.Do("wait 4");
-		Enemy first = Enemies.OrderBy(e => e.transform.position.x).Last();
+		Enemy first = Play.Enemies().OrderBy(e => e.transform.position.x).Last();
 		int health = first.health;
 		p.Do("click UI Root/SkillGroup/Overcharge");
 		p.Do(Tap(first.transform.position));
@@ -140,7 +136,7 @@ public class SkillTests
 		p.Do("click UI Root/SkillGroup/ShockTroop");
 		p.Do(Tap(first.transform.position));
 		p.Do("click UI Root/SkillGroup/Overcharge");
-		Enemy[] near = Enemies;
+		Enemy[] near = Play.Enemies();
 		health = near.Sum(e => e.health);
 		p.Do(Tap(first.transform.position));
 		Assert.True(near.Sum(e => e == null ? 0 : e.health) <= health - 20);
@@ -157,7 +153,7 @@ public class SkillTests
 		Assert.True(Vector3.Distance(new Vector3(-30, 0, 40), turret.transform.position) < 1);
 		Assert.False(Ready("MobilTurret"));
 		p.Do("wait 3");
-		Assert.Contains(Enemies, e => e.health < e.GetHealthMax());
+		Assert.Contains(Play.Enemies(), e => e.health < e.GetHealthMax());
 		p.Do("wait 12.5");
 		Assert.Null(All<MobilTurret>().FirstOrDefault());
 	}
@@ -211,7 +207,7 @@ public class SkillTests
 		p.Do("wait 0.5");
 		p.Do("click UI Root/Instruction/SkipButton");
 		p.Do("click UI Root/SkillGroup/Overcharge");
-		Assert.Equal("Overcharge", Player.Find("UI Root/BuySkillBoard/Title").GetComponent<UILabel>().text);
+		Assert.Equal("Overcharge", Play.Text("UI Root/BuySkillBoard/Title"));
 		Assert.Equal(0, Time.timeScale);
 		p.Do("click UI Root/BuySkillBoard/CancelButton");
 		Assert.False(Player.Find("UI Root/BuySkillBoard").activeSelf);
@@ -250,6 +246,6 @@ public class SkillTests
 		CallWave(p);
 		Assert.False(Player.Find("UI Root/IncommingGroup/Lane1").activeSelf);
 		p.Do("wait 10");
-		Assert.DoesNotContain(Enemies, e => e.name == "Runner");
+		Assert.DoesNotContain(Play.Enemies(), e => e.name == "Runner");
 	}
 }

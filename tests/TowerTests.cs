@@ -43,9 +43,7 @@ public class TowerTests
 
 	static Building Build(Player p, int slot, string type)
 	{
-		p.Do("click " + SlotPath(slot));
-		p.Do("click " + Boards + "BuildBoard/" + type);
-		p.Do("click " + Boards + "BuildBoard/" + type);
+		Play.Build(p, "click " + SlotPath(slot), type);
 		p.Do("wait 1.2");
 		return At(slot);
 	}
@@ -57,12 +55,6 @@ public class TowerTests
 		string marked = p.Do("click " + path);
 		p.Do("click " + path);
 		return marked;
-	}
-
-	static void CallWave(Player p)
-	{
-		p.Do("click UI Root/IncommingGroup/Lane0");
-		p.Do("click UI Root/IncommingGroup/Lane0");
 	}
 
 	[Fact]
@@ -93,7 +85,7 @@ public class TowerTests
 		Player p = Start(MapSelect.CAMPAIGN, level => Wave(level, "Drone", 3, 1));
 		Tower gun = (Tower) Build(p, 3, "Ranged");
 		Tower laser = (Tower) Build(p, 2, "Energy");
-		CallWave(p);
+		Play.CallWave(p);
 		bool gunHitFlyer = false;
 		for(int i = 0; i < 900; i++) {
 			Engine.Frame();
@@ -109,11 +101,11 @@ public class TowerTests
 	{
 		Player p = Start(MapSelect.CAMPAIGN, level => Wave(level, "Grunt", 6, 0.1f));
 		Build(p, 2, "Artillery");
-		CallWave(p);
+		Play.CallWave(p);
 		int most = 0;
 		for(int i = 0; i < 600; i++) {
 			Engine.Frame();
-			most = Math.Max(most, Game.enemyGroup.GetComponentsInChildren<Enemy>().Count(e => e.GetHealth() < e.GetHealthMax()));
+			most = Math.Max(most, Play.Enemies().Count(e => e.GetHealth() < e.GetHealthMax()));
 		}
 		Assert.True(most >= 2);
 		Assert.Empty(Engine.Errors);
@@ -184,7 +176,7 @@ public class TowerTests
 		Assert.Equal(gold - 150, Gold);
 		Assert.Equal(1, tower.GetComponent<HomingRocket>().GetLevel());
 		Assert.True(Game.specialSkillBoard.buttons[0].transform.FindChild("Checkbox1").GetComponent<UICheckbox>().isChecked);
-		CallWave(p);
+		Play.CallWave(p);
 		p.Do("wait 20");
 		Assert.True(Game.achievementData.useRocketCount > 0);
 		Assert.Empty(Engine.Errors);
@@ -232,7 +224,7 @@ public class TowerTests
 		p.Do("tap 20 -5");
 		Near(new Vector3(-10, 0, -19), bunker.GetSpawnPoint());
 
-		CallWave(p);
+		Play.CallWave(p);
 		bool held = false;
 		for(int i = 0; i < 1800 && !held; i++) {
 			Engine.Frame();
@@ -302,7 +294,7 @@ public class TowerTests
 			}
 			Assert.Equal(3, b.specialSkills[i].GetLevel());
 		}
-		CallWave(p);
+		Play.CallWave(p);
 		p.Do("wait 40");
 		AchievementData a = Game.achievementData;
 		foreach(string counter in counters.Split(' ')) {
@@ -322,7 +314,7 @@ public class TowerTests
 		p.Do("wait 0.5");
 		p.Do("click UI Root/Instruction/SkipButton");
 		p.Do("click " + SlotPath(5));
-		Assert.Equal("63", Player.Find(Boards + "BuildBoard/Ranged/cost").GetComponent<UILabel>().text);
+		Assert.Equal("63", Play.Text(Boards + "BuildBoard/Ranged/cost"));
 		Building gun = Build(p, 5, "Ranged");
 		Assert.Equal(500 - 63, Gold);
 		Assert.Equal(28 + 2, gun.GetRange());
