@@ -16,9 +16,9 @@ public class Player
 		Engine.Frame();
 	}
 
-	public static void Main(string[] args)
+	public static void Main()
 	{
-		Player player = new Player(args.Length > 0 ? args[0] : "menu");
+		Player player = new Player("menu");
 		Console.WriteLine("commands: click PATH, tap X Z, drag X1 Z1 X2 Z2, scroll AMOUNT, wait SECONDS, key escape, show [PATH], load SCENE, quit");
 		Console.Write(player.Changes());
 		string line;

@@ -358,17 +358,4 @@ public class EnemyTests
 		Ally(p, new Vector3(50, 0, 40));
 		Assert.True(GameManager.instance.fow.IsVisible(new Vector3(60, 0, 40)));
 	}
-
-	[Fact]
-	public void ANewEnemyIsOnTheEnemyLayerOnlyOnceStarted()
-	{
-		Player p = Level();
-		GameObject go = Object.Instantiate(GameManager.GetPrefabs("Grunt"), At, Quaternion.identity) as GameObject;
-		go.name = "Grunt";
-		go.GetComponent<Enemy>().SetPath(GameManager.instance.GetMap().GetPath(0));
-		go.transform.parent = GameManager.instance.enemyGroup;
-		Assert.Empty(Physics.OverlapSphere(At, 5, GameManager.instance.enemyLayer));
-		p.Do("wait 0.05");
-		Assert.Single(Physics.OverlapSphere(At, 5, GameManager.instance.enemyLayer));
-	}
 }

@@ -197,28 +197,13 @@ public class IngameTests
 		Assert.Equal(new[] { 5, 5, 5, 5 }, MapSelect.gameData.encyclopedia.towers);
 
 		MapSelect.gameData = GameData.Load();
+		MapSelect.gameData.encyclopedia.towers[2] = 3;
 		p = new Player("defence");
-		p.Do("wait 1");
-		Assert.False(UI("NewEnemyBoard").activeSelf);
-		Assert.Equal(1, Time.timeScale);
-	}
-
-	[Fact]
-	public void OnlyTowerLevelsNotYetSeenGetABoard()
-	{
-		Level();
-		Assert.False(UI("NewEnemyBoard").activeSelf);
-		Assert.Equal(new[] { 1, 1, 1, 1 }, MapSelect.gameData.encyclopedia.towers);
-
-		Play.NewEngine();
-		MapSelect.mode = MapSelect.HEROIC;
-		MapSelect.gameData = new GameData();
-		MapSelect.gameData.encyclopedia.towers = new[] { 5, 5, 3, 5 };
-		Player p = new Player("defence");
 		Assert.Contains("NewEnemyBoard/Name: \"Rail Gun\"", p.Do("wait 0.5"));
 		p.Do("click UI Root/NewEnemyBoard/CloseButton");
 		p.Do("wait 3");
 		Assert.False(UI("NewEnemyBoard").activeSelf);
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]

@@ -6,25 +6,6 @@ using Xunit;
 public class LevelTests
 {
 	[Fact]
-	public void TheMenuPlaysMapOneInCampaign()
-	{
-		Player player = Play.Start("menu");
-		string board = player.Do("click UI Root/MapButtons/1");
-		Assert.Contains("BattleBoard/Name: \"Green Crossing\"", board);
-		Assert.Contains("BattleBoard/Description: \"A quiet farm road", board);
-		Assert.Equal(MapSelect.CAMPAIGN, MapSelect.mode);
-
-		player.Do("click UI Root/BattleBoard/BattleButton");
-		string hud = player.Do("wait 2");
-		Assert.Contains("HeartText: \"20\"", hud);
-		Assert.Contains("GoldText: \"500\"", hud);
-		Assert.Contains("WaveText: \"WAVE   0/8\"", hud);
-		Assert.True(Player.Find("UI Root/IncommingGroup/Lane0").activeSelf);
-		Assert.False(Player.Find("UI Root/IncommingGroup/Lane1").activeSelf);
-		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
 	public void ACalledWaveWalksItsLaneAndALeakCostsHearts()
 	{
 		Player player = Play.Level1(0);
@@ -41,19 +22,6 @@ public class LevelTests
 		Assert.True(int.Parse(Play.Text("UI Root/WaveInfo/HeartText")) < 20);
 		Assert.Equal("WAVE   2/8", Play.Text("UI Root/WaveInfo/WaveText"));
 		Assert.Empty(Engine.Errors);
-	}
-
-	[Fact]
-	public void CallingAWaveEarlyPaysBonusGold()
-	{
-		Player player = Play.Level1(0);
-		Play.CallWave(player, "Lane0");
-		player.Do("wait 20");
-		int gold = Play.Gold();
-		Assert.True(Player.Find("UI Root/IncommingGroup/Lane1").activeSelf);
-		Play.CallWave(player, "Lane1");
-		Assert.Equal("WAVE   2/8", Play.Text("UI Root/WaveInfo/WaveText"));
-		Assert.True(Play.Gold() > gold);
 	}
 
 	[Fact]

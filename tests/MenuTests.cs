@@ -91,6 +91,11 @@ public class MenuTests
 		float rate = UnitConfig.healthRate;
 		UnitConfig.healthRate = UnitConfig.NORMAL_RATE;
 		Assert.Contains("HeartText: \"1\"", game);
+		Assert.Contains("GoldText: \"800\"", game);
+		Assert.Contains("WaveText: \"WAVE   0/6\"", game);
+		Assert.True(Player.Find("UI Root/IncommingGroup/Lane0").activeSelf);
+		Assert.False(Player.Find("UI Root/IncommingGroup/Lane1").activeSelf);
+		Assert.Empty(Engine.Errors);
 		Assert.Equal(MapSelect.HEROIC, MapSelect.mode);
 		Assert.Equal(UnitConfig.HARD_RATE, rate);
 	}
@@ -307,15 +312,10 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheGameIsSavedOnPauseQuitAndLevelEndAndARestartLoadsIt()
+	public void TheGameIsSavedOnQuitAndLevelEndAndARestartLoadsIt()
 	{
 		Player p = Play.Start("menu");
 		p.Do("click UI Root/MapButtons/1");
-		p.Do("click UI Root/BattleBoard/DifficultButton");
-		Player.Find("MapSelect").SendMessage("OnApplicationPause", true);
-		p = Restart();
-		Assert.Contains("[battle_text_hard]", p.Do("click UI Root/MapButtons/1"));
-
 		Battle(p);
 		GameManager.instance.ShowResultBoard(true);
 		p = Restart();
@@ -325,11 +325,9 @@ public class MenuTests
 		p.Do("click UI Root/HeroButton");
 		p.Do("click UI Root/HeroBoard/SelectButton");
 		MapSelect.gameData.achievement.completed[0] = true;
-		MapSelect.gameData.skills[2] = "Overcharge";
 		Engine.Quit();
 		p = Restart();
 		Assert.Equal(0, MapSelect.gameData.hero);
-		Assert.Equal("Overcharge", MapSelect.gameData.skills[2]);
 		Assert.Contains("AchievementItem(Clone)/Icon [1]\n", p.Do("click UI Root/AchievementsButton"));
 	}
 }

@@ -27,13 +27,18 @@ public static class Play
 		return player;
 	}
 
-	// campaign level 1 with the given hero (GameData.hero, 0: none), its instruction skipped
+	// campaign level 1 with the given hero (GameData.hero, 0: none; heroes 4-6 bought in the menu), its instruction skipped
 	public static Player Level1(int hero)
 	{
 		NewEngine();
 		MapSelect.gameData = new GameData();
+		Player player = new Player("menu");
+		if(hero > 3) {
+			Prime31.StoreKitBinding.PayNextPurchase();
+			MyStoreKitGUIManager.instance.PurchaseProduct(new[] { MyStoreKitGUIManager.HERO_1, MyStoreKitGUIManager.HERO_2, MyStoreKitGUIManager.HERO_3 }[hero - 4]);
+		}
 		MapSelect.gameData.hero = hero;
-		Player player = new Player("defence");
+		player.Do("load defence");
 		player.Do("wait 1");
 		player.Do("click UI Root/Instruction/SkipButton");
 		return player;

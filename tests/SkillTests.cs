@@ -22,15 +22,14 @@ public class SkillTests
 		MapSelect.gameData = new GameData();
 		MapSelect.gameData.upgrades[4] = shocktroop;
 		MapSelect.gameData.upgrades[5] = bombard;
-		if(bought.Contains(Skill.MOBITURRET)) {
-			MapSelect.gameData.skills[2] = Skill.MOBITURRET;
-		}
-		if(bought.Contains(Skill.OVERCHARGE)) {
-			MapSelect.gameData.skills[3] = Skill.OVERCHARGE;
-		}
 		Player p = new Player("defence");
 		p.Do("wait 0.5");
 		p.Do("click UI Root/Instruction/SkipButton");
+		foreach(string skill in bought) {
+			StoreKitBinding.PayNextPurchase();
+			p.Do("click UI Root/SkillGroup/" + skill);
+			p.Do("click UI Root/BuySkillBoard/OkButton");
+		}
 		CallWave(p);
 		return p;
 	}

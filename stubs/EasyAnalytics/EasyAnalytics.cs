@@ -7,12 +7,10 @@ public class EasyAnalytics
     static EasyAnalytics instance;
     public static EasyAnalytics Instance { get { return instance ?? (instance = new EasyAnalytics()); } }
 
-    public string TrackingId;
     public readonly List<string> Events = new List<string>();
 
     public void trackerWithTrackingId(string trackingId)
     {
-        TrackingId = trackingId;
         Log("tracker " + trackingId);
     }
 

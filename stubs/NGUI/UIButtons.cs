@@ -3,27 +3,19 @@ using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
-
     public GameObject target;
     public string functionName;
-    public Trigger trigger = Trigger.OnClick;
-    public bool includeChildren;
 
     void OnClick()
     {
-        if (enabled && trigger == Trigger.OnClick) Send();
+        if (enabled) Send();
     }
 
     void Send()
     {
         if (string.IsNullOrEmpty(functionName)) return;
         if (target == null) target = gameObject;
-        if (includeChildren)
-            foreach (Transform t in target.GetComponentsInChildren<Transform>())
-                t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-        else
-            target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+        target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }
 
@@ -35,8 +27,6 @@ public class UIImageButton : MonoBehaviour
 {
     public UISprite target;
     public string normalSprite;
-    public string hoverSprite;
-    public string pressedSprite;
     public string disabledSprite;
 
     void OnEnable() { UpdateImage(); }
@@ -62,8 +52,6 @@ public class UICheckbox : MonoBehaviour
 
     public UISprite checkSprite;
     public bool startsChecked = true;
-    public GameObject eventReceiver;
-    public string functionName = "OnActivate";
     public OnStateChange onStateChange;
     [SerializeField] bool mChecked = true;
     bool mStarted;
@@ -72,7 +60,6 @@ public class UICheckbox : MonoBehaviour
 
     void Start()
     {
-        if (eventReceiver == null) eventReceiver = gameObject;
         mChecked = !startsChecked;
         mStarted = true;
         Set(startsChecked);
@@ -95,8 +82,6 @@ public class UICheckbox : MonoBehaviour
         mChecked = state;
         ShowCheck();
         if (onStateChange != null) onStateChange(mChecked);
-        if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
-            eventReceiver.SendMessage(functionName, mChecked, SendMessageOptions.DontRequireReceiver);
     }
 
     void ShowCheck()

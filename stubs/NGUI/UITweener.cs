@@ -6,15 +6,10 @@ public abstract class UITweener : MonoBehaviour
     public delegate void OnFinished(UITweener tween);
 
     public float duration = 1f;
-    public float delay;
-    public bool ignoreTimeScale = true;
     public GameObject eventReceiver;
     public string callWhenFinished;
     public OnFinished onFinished;
     float mFactor;
-    float mDirection = 1f;
-    bool mStarted;
-    float mStartTime;
     float mLastRealTime;
 
     protected abstract void OnUpdate(float factor, bool isFinished);
@@ -23,24 +18,20 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        float now = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
-        float delta = ignoreTimeScale ? Mathf.Max(0f, now - mLastRealTime) : Time.deltaTime;
-        mLastRealTime = Time.realtimeSinceStartup;
-        if (!mStarted) { mStarted = true; mStartTime = now + delay; }
-        if (now < mStartTime) return;
-        mFactor += mDirection * (duration > 0f ? 1f / duration : 1000f) * delta;
-        if (mFactor <= 1f && mFactor >= 0f) { OnUpdate(mFactor, false); return; }
-        mFactor = Mathf.Clamp01(mFactor);
+        float now = Time.realtimeSinceStartup;
+        mFactor += (duration > 0f ? 1f / duration : 1000f) * Mathf.Max(0f, now - mLastRealTime);
+        mLastRealTime = now;
+        if (mFactor <= 1f) { OnUpdate(mFactor, false); return; }
+        mFactor = 1f;
         OnUpdate(mFactor, true);
         if (onFinished != null) onFinished(this);
         if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
             eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-        if (mFactor == 1f && mDirection > 0f || mFactor == 0f && mDirection < 0f) enabled = false;
+        enabled = false;
     }
 
     public void Play(bool forward)
     {
-        mDirection = forward ? 1f : -1f;
         if (!enabled) mLastRealTime = Time.realtimeSinceStartup;
         enabled = true;
         Update();
@@ -48,8 +39,7 @@ public abstract class UITweener : MonoBehaviour
 
     public void Reset()
     {
-        mStarted = false;
-        mFactor = mDirection < 0f ? 1f : 0f;
+        mFactor = 0f;
         OnUpdate(mFactor, false);
     }
 }

@@ -6,7 +6,6 @@ namespace Prime31
     public class StoreKitTransaction
     {
         public string productIdentifier;
-        public int quantity;
     }
 
     public static class StoreKitManager
@@ -14,12 +13,12 @@ namespace Prime31
         public static event Action<StoreKitTransaction> purchaseSuccessfulEvent;
         public static event Action<string> purchaseFailedEvent;
 
-        internal static void Answer(string productId, int quantity, bool paid)
+        internal static void Answer(string productId, bool paid)
         {
             if (paid)
             {
                 if (purchaseSuccessfulEvent != null)
-                    purchaseSuccessfulEvent(new StoreKitTransaction { productIdentifier = productId, quantity = quantity });
+                    purchaseSuccessfulEvent(new StoreKitTransaction { productIdentifier = productId });
             }
             else if (purchaseFailedEvent != null) purchaseFailedEvent("unpaid");
         }
@@ -36,7 +35,7 @@ namespace Prime31
         {
             bool paid = payNext;
             payNext = false;
-            StoreKitManager.Answer(productId, quantity, paid);
+            StoreKitManager.Answer(productId, paid);
         }
     }
 }

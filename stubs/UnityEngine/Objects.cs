@@ -179,8 +179,6 @@ namespace UnityEngine
 		public Component GetComponent(string type) => go.GetComponent(type);
 		public T GetComponentInChildren<T>() where T : Component => go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
 	}
 
 	public class Behaviour : Component

@@ -55,7 +55,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => lp; set { lp = value; Moved(); } }
 		public Quaternion localRotation { get => lr; set { lr = value; Moved(); } }
 		public Vector3 localScale { get => ls; set { ls = value; Moved(); } }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 position { get { World(); return wp; } set => localPosition = p == null ? value : p.InverseTransformPoint(value); }
 		public Quaternion rotation { get { World(); return wr; } set => localRotation = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }

@@ -129,14 +129,6 @@ public class MapSelect : MonoBehaviour
 		}
 	}
 
-	void OnApplicationPause (bool pause)
-	{
-		if (pause)
-		{
-			SaveData ();
-		}
-	}
-
 	void OnApplicationQuit ()
 	{
 		SaveData ();
