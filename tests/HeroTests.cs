@@ -320,4 +320,28 @@ public class HeroTests
 		Assert.True(all.Where((e, i) => e.health < health[i]).Count() >= 2);
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void MultiShotsLeftOverGoToTheLastEnemyAttackedNotToSoldiersComeAfterIt()
+	{
+		Player p = Start(6, out Hero hero, 8);
+		GameObject go = Object.Instantiate(GameManager.GetPrefabs("Grunt"), new Vector3(-30, 0, 10), Quaternion.identity) as GameObject;
+		go.name = "Grunt";
+		go.transform.parent = Game.enemyGroup;
+		Enemy grunt = go.GetComponent<Enemy>();
+		grunt.SetPath(Game.GetMap().GetPath(0));
+		p.Do("wait 0.05");
+		grunt.SetSpeed(0);
+		grunt.canAttack = false;
+		grunt.SetHealth(100000);
+		BuildBarrack(p);
+		p.Do("click UI Root/HeroGroup/HeroButton");
+		p.Do("tap -30 14");
+		WaitFor(p, () => Soldiers.Length > 2 && hero.GetStatus() != Unit.SPAWING);
+		int[] health = Soldiers.Select(s => s.health).ToArray();
+		hero.GetComponent<MultiShot>().attackTime = 0;
+		p.Do("wait 0.6");
+		Assert.Equal(health, Soldiers.Select(s => s.health).ToArray());
+		Assert.Empty(Engine.Errors);
+	}
 }

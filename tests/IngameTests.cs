@@ -105,6 +105,15 @@ public class IngameTests
 	}
 
 	[Fact]
+	public void AnEnemyClickedInTheFrameItAppearsIsStartedFirst()
+	{
+		Player p = Level();
+		typeof(GameManager).GetMethod("CreateEnemy", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, new object[] { "Grunt", 0 });
+		p.Do("click EnemyGroup/Grunt");
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void TheInfoShortensThousandsMarksResistAndMagicAndClosesWhenItsUnitIsGone()
 	{
 		Player p = Level();

@@ -101,6 +101,7 @@ namespace UnityEngine
 			scroll = 0;
 			keys.Clear();
 
+			Starts();
 			MouseEvents();
 			Starts();
 			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.started && b.live && !b.destroyed) Call(b, "Update");

@@ -25,10 +25,11 @@ public class MultiShot : HeroSkill {
 		if (attackTime <= 0 && hero.GetStatus() != Unit.SPAWING) {
 			var list = Physics.OverlapSphere (this.transform.position, hero.GetRange ());
 			int attacked = 0;
-			Unit u = null;
+			Unit u = null, target = null;
 			foreach (var c in list) {
 				u = c.gameObject.GetComponent<Unit> ();
 				if (u != null && u.GetTeam() < 0) {
+					target = u;
 					StartCoroutine (hero.Attack (u));
 					attacked ++;
 					if (attacked == count) {
@@ -36,9 +37,9 @@ public class MultiShot : HeroSkill {
 					}
 				}
 			}
-			if (u != null && attacked < count) {
+			if (target != null && attacked < count) {
 				for (int i = attacked; i < count; i ++) {
-					StartCoroutine (hero.Attack (u));
+					StartCoroutine (hero.Attack (target));
 				}
 			}
 			attackTime = coolDown;
