@@ -330,4 +330,45 @@ public class MenuTests
 		Assert.Equal(0, MapSelect.gameData.hero);
 		Assert.Contains("AchievementItem(Clone)/Icon [1]\n", p.Do("click UI Root/AchievementsButton"));
 	}
+
+	[Fact]
+	public void StarsWonBuyATechUpgradeInItsOrderAndItActsInTheNextLevel()
+	{
+		Player p = Play.Start("menu");
+		p.Do("click UI Root/MapButtons/1");
+		Battle(p);
+		WinAndGoBack(p);
+		string tree = "UI Root/TechTreeBoard/";
+		Assert.Contains(tree + "StarText: \"3\"", p.Do("click UI Root/TechButton"));
+		p.Do("click " + tree + "Trees/ranged/2");
+		Assert.Equal("", p.Do("click " + tree + "BuyButton"));
+		string chosen = p.Do("click " + tree + "Trees/ranged/1");
+		Assert.Contains("Name: \"Long Barrels\"", chosen);
+		Assert.Contains("Description: \"Gun towers get +2 range.\"", chosen);
+		Assert.Equal("1", Play.Text(tree + "Cost"));
+		string bought = p.Do("click " + tree + "BuyButton");
+		Assert.Contains(tree + "Trees/ranged/1 [tech_ranged_1]\n", bought);
+		Assert.Contains(tree + "StarText: \"2\"", bought);
+		Assert.Contains("UI Root/StarText: \"2\"", bought);
+		Assert.Equal(1, GameData.Load().upgrades[UnitConfig.GetTechIdByName("ranged")]);
+
+		p.Do("click " + tree + "CloseButton");
+		Assert.False(Active("UI Root/TechTreeBoard"));
+		p.Do("click UI Root/MapButtons/1");
+		Battle(p);
+		p.Do("click UI Root/Instruction/SkipButton");
+		Play.Build(p, "tap -36 24", "Ranged");
+		p.Do("wait 4");
+		Assert.Equal(28 + 2, GameManager.instance.buildingGroup.GetComponentInChildren<Tower>().GetRange());
+	}
+
+	[Fact]
+	public void ATechUpgradeIsRefusedWithoutStarsEnough()
+	{
+		Player p = Play.Start("menu");
+		p.Do("click UI Root/TechButton");
+		p.Do("click UI Root/TechTreeBoard/Trees/energy/1");
+		Assert.Equal("", p.Do("click UI Root/TechTreeBoard/BuyButton"));
+		Assert.Equal(0, MapSelect.gameData.upgrades[UnitConfig.GetTechIdByName("energy")]);
+	}
 }

@@ -25,6 +25,7 @@ public class MapSelect : MonoBehaviour
 	public EncyclopediaBoard encyclopediaBoard;
 	public AchievementsBoard achievementsBoard;
 	public InviteFriendsPanel inviteFriendsPanel;
+	public TechTree techTree;
 	public UILabel starText;
 
 	void Awake ()
@@ -108,6 +109,16 @@ public class MapSelect : MonoBehaviour
 	public void HideAchievementsBoard ()
 	{
 		NGUITools.SetActive (achievementsBoard.gameObject, false);
+	}
+
+	public void ShowTechTreeBoard ()
+	{
+		NGUITools.SetActive (techTree.gameObject, true);
+	}
+
+	public void HideTechTreeBoard ()
+	{
+		NGUITools.SetActive (techTree.gameObject, false);
 	}
 
 	public void ShowInviteFriendsPanel ()
