@@ -147,9 +147,9 @@ public class MenuTests
 			(MapSelect.HEROIC, 0, false, false), (MapSelect.CAMPAIGN, GameData.LEVEL_UNLOCK_2, false, false),
 			(MapSelect.HEROIC, GameData.LEVEL_UNLOCK_3, false, true), (MapSelect.HEROIC, GameData.LEVEL_UNLOCK_2, true, true) }) {
 			MapSelect.mode = mode;
-			MapSelect.level = 0;
-			p = new Player("defence");
 			MapSelect.level = level;
+			p = new Player("defence");
+			Assert.Empty(Engine.Errors);
 			GameManager.instance.ShowResultBoard(true);
 			Assert.Equal(recon, heroes[1]);
 			Assert.Equal(engineer, heroes[2]);
