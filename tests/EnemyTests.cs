@@ -15,23 +15,6 @@ public class EnemyTests
 		return player;
 	}
 
-	// an enemy put on lane 0 as the game's own spawners do (Summon, Product); still: it keeps its place
-	static Enemy Spawn(Player p, string name, Vector3 pos, bool still = true)
-	{
-		GameObject go = Object.Instantiate(GameManager.GetPrefabs(name), pos, Quaternion.identity) as GameObject;
-		go.name = name;
-		Enemy e = go.GetComponent<Enemy>();
-		e.SetPath(GameManager.instance.GetMap().GetPath(0));
-		e.SetPathIndex(1);
-		go.transform.parent = GameManager.instance.enemyGroup;
-		p.Do("wait 0.05");
-		if(still) {
-			e.SetSpeed(0);
-			e.canAttack = false;
-		}
-		return e;
-	}
-
 	static AllyUnit Ally(Player p, Vector3 pos)
 	{
 		GameObject go = Object.Instantiate(GameManager.GetPrefabs("Rifleman"), pos, Quaternion.identity) as GameObject;
@@ -77,14 +60,14 @@ public class EnemyTests
 	public void BuffProtectHealAndRunAwayWorkOnTheirUnits()
 	{
 		Player p = Level();
-		Spawn(p, "Warlord", At);
-		Enemy buffed = Spawn(p, "Grunt", At + new Vector3(3, 0, 0));
-		Spawn(p, "Warden", At + new Vector3(0, 0, -30));
-		Enemy guarded = Spawn(p, "Grunt", At + new Vector3(3, 0, -30));
-		Spawn(p, "Priest", At + new Vector3(30, 0, 0));
-		Enemy healed = Spawn(p, "Grunt", At + new Vector3(33, 0, 0));
-		Enemy medic = Spawn(p, "Medic", At + new Vector3(60, 0, 0), false);
-		Enemy runner = Spawn(p, "Runner", At + new Vector3(30, 0, -30));
+		Play.Spawn(p, "Warlord", At);
+		Enemy buffed = Play.Spawn(p, "Grunt", At + new Vector3(3, 0, 0));
+		Play.Spawn(p, "Warden", At + new Vector3(0, 0, -30));
+		Enemy guarded = Play.Spawn(p, "Grunt", At + new Vector3(3, 0, -30));
+		Play.Spawn(p, "Priest", At + new Vector3(30, 0, 0));
+		Enemy healed = Play.Spawn(p, "Grunt", At + new Vector3(33, 0, 0));
+		Enemy medic = Play.Spawn(p, "Medic", At + new Vector3(60, 0, 0), false);
+		Enemy runner = Play.Spawn(p, "Runner", At + new Vector3(30, 0, -30));
 		healed.OnAttacked(30);
 		medic.OnAttacked(50);
 
@@ -125,8 +108,8 @@ public class EnemyTests
 	public void HiveAndNecroBringCrawlersOnTheirLane()
 	{
 		Player p = Level();
-		Spawn(p, "Hive", At);
-		Enemy necro = Spawn(p, "Necro", At + new Vector3(30, 0, 0), false);
+		Play.Spawn(p, "Hive", At);
+		Enemy necro = Play.Spawn(p, "Necro", At + new Vector3(30, 0, 0), false);
 		p.Do("wait 5.1");
 		Assert.Equal(0, necro.GetSpeed());
 		Assert.Equal(1, Count("Crawler"));
@@ -145,23 +128,23 @@ public class EnemyTests
 	{
 		Player p = Level();
 		AllyUnit target = Ally(p, At + new Vector3(20, 0, -25));
-		Spawn(p, "Hornet", At + new Vector3(0, 0, -30));
+		Play.Spawn(p, "Hornet", At + new Vector3(0, 0, -30));
 		p.Do("wait 8.1");
 		Frames(() => !Flying<Rocket>());
 		Assert.True(target.health < target.GetHealthMax());
 
-		Spawn(p, "Gunner", At + new Vector3(60, 0, -30), false);
+		Play.Spawn(p, "Gunner", At + new Vector3(60, 0, -30), false);
 		AllyUnit shot = Ally(p, At + new Vector3(66, 0, -30));
 		Frames(() => Flying<Bullet>());
 		Frames(() => !Flying<Bullet>());
 		Assert.True(shot.health < shot.GetHealthMax());
 
 		AllyUnit nearBomber = Ally(p, At + new Vector3(4, 0, 0));
-		Spawn(p, "Bomber", At).OnAttacked(500);
+		Play.Spawn(p, "Bomber", At).OnAttacked(500);
 		Assert.Equal(10, nearBomber.health);
 
-		Enemy pyro = Spawn(p, "Pyro", At + new Vector3(0, 0, 30));
-		Enemy stalker = Spawn(p, "Stalker", At + new Vector3(40, 0, 0));
+		Enemy pyro = Play.Spawn(p, "Pyro", At + new Vector3(0, 0, 30));
+		Enemy stalker = Play.Spawn(p, "Stalker", At + new Vector3(40, 0, 0));
 		p.Do("wait 1");
 		AllyUnit burnt = Ally(p, pyro.transform.position + pyro.transform.forward * 16);
 		AllyUnit pounced = Ally(p, stalker.transform.position + stalker.transform.forward * 10);
@@ -179,7 +162,7 @@ public class EnemyTests
 		Player p = Level();
 		Random.seed = 7;
 		Tower tower = BuildTower(p, "-20 25");
-		Enemy jammer = Spawn(p, "Jammer", At);
+		Enemy jammer = Play.Spawn(p, "Jammer", At);
 		jammer.SetHealth(100000);
 		p.Do("wait 12.1");
 		Assert.Contains(Engine.Roots(), r => r.GetComponent<EMPRocket>() != null);
@@ -198,10 +181,10 @@ public class EnemyTests
 	public void StunSlowBurnAndWeakenRunTheirCourse()
 	{
 		Player p = Level();
-		Enemy stunned = Spawn(p, "Grunt", At, false);
-		Enemy slowed = Spawn(p, "Grunt", At + new Vector3(0, 0, -30), false);
-		Enemy burnt = Spawn(p, "Grunt", At + new Vector3(30, 0, 0));
-		Enemy weak = Spawn(p, "Brute", At + new Vector3(30, 0, -30));
+		Enemy stunned = Play.Spawn(p, "Grunt", At, false);
+		Enemy slowed = Play.Spawn(p, "Grunt", At + new Vector3(0, 0, -30), false);
+		Enemy burnt = Play.Spawn(p, "Grunt", At + new Vector3(30, 0, 0));
+		Enemy weak = Play.Spawn(p, "Brute", At + new Vector3(30, 0, -30));
 		stunned.SetStun(2);
 		slowed.SetSlow(2, 50);
 		burnt.SetBurn(5, 3);
@@ -234,7 +217,7 @@ public class EnemyTests
 	public void DamageIsScaledByArmorOrResistAndNeverBelowOne()
 	{
 		Player p = Level();
-		Enemy brute = Spawn(p, "Brute", At);
+		Enemy brute = Play.Spawn(p, "Brute", At);
 		brute.OnAttacked(100, 0);
 		Assert.Equal(150, brute.health);
 		brute.OnAttacked(100, 1);
@@ -271,8 +254,8 @@ public class EnemyTests
 	{
 		Player p = Level();
 		Tower tower = BuildTower(p, "-20 25");
-		Enemy drone = Spawn(p, "Drone", At);
-		Enemy grunt = Spawn(p, "Grunt", At + new Vector3(4, 0, 0));
+		Enemy drone = Play.Spawn(p, "Drone", At);
+		Enemy grunt = Play.Spawn(p, "Grunt", At + new Vector3(4, 0, 0));
 		Assert.Equal(Unit.FLY_POSITION, drone.GetModel().localPosition);
 		int droneHealth = drone.health, gruntHealth = grunt.health;
 		grunt.OnAttacked(10, 0, 8);
@@ -290,8 +273,8 @@ public class EnemyTests
 	public void ABossIsNeverTheLastEnemyAndKillingItCountsForItsAchievement()
 	{
 		Player p = Level();
-		Enemy boss = Spawn(p, "Destroyer", At + new Vector3(10, 0, 0));
-		Enemy grunt = Spawn(p, "Grunt", At);
+		Enemy boss = Play.Spawn(p, "Destroyer", At + new Vector3(10, 0, 0));
+		Enemy grunt = Play.Spawn(p, "Grunt", At);
 		Assert.True(boss.IsBoss());
 		Assert.Same(grunt, GameManager.instance.GetLastEnemyNotBoss());
 		grunt.Killed();
@@ -328,10 +311,10 @@ public class EnemyTests
 	public void AnUnclickedButtonLeavesAfter20SecondsAndTheOthersCloseUp()
 	{
 		Player p = Level();
-		Spawn(p, "Grunt", At);
+		Play.Spawn(p, "Grunt", At);
 		p.Do("wait 5");
-		Spawn(p, "Runner", At);
-		Spawn(p, "Grunt", At);
+		Play.Spawn(p, "Runner", At);
+		Play.Spawn(p, "Grunt", At);
 		Transform group = GameManager.instance.newEnemyGroup;
 		Assert.Equal(2, group.childCount);
 		Assert.Equal(-340, group.FindChild("Runner").localPosition.y, 1);

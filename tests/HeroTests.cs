@@ -325,14 +325,7 @@ public class HeroTests
 	public void MultiShotsLeftOverGoToTheLastEnemyAttackedNotToSoldiersComeAfterIt()
 	{
 		Player p = Start(6, out Hero hero, 8);
-		GameObject go = Object.Instantiate(GameManager.GetPrefabs("Grunt"), new Vector3(-30, 0, 10), Quaternion.identity) as GameObject;
-		go.name = "Grunt";
-		go.transform.parent = Game.enemyGroup;
-		Enemy grunt = go.GetComponent<Enemy>();
-		grunt.SetPath(Game.GetMap().GetPath(0));
-		p.Do("wait 0.05");
-		grunt.SetSpeed(0);
-		grunt.canAttack = false;
+		Enemy grunt = Play.Spawn(p, "Grunt", new Vector3(-30, 0, 10));
 		grunt.SetHealth(100000);
 		BuildBarrack(p);
 		p.Do("click UI Root/HeroGroup/HeroButton");

@@ -32,16 +32,33 @@ public static class Play
 	{
 		NewEngine();
 		MapSelect.gameData = new GameData();
-		Player player = new Player("menu");
+		MapSelect.gameData.hero = hero;
 		if(hero > 3) {
+			new Player("menu");
 			Prime31.StoreKitBinding.PayNextPurchase();
 			MyStoreKitGUIManager.instance.PurchaseProduct(new[] { MyStoreKitGUIManager.HERO_1, MyStoreKitGUIManager.HERO_2, MyStoreKitGUIManager.HERO_3 }[hero - 4]);
 		}
-		MapSelect.gameData.hero = hero;
-		player.Do("load defence");
+		Player player = new Player("defence");
 		player.Do("wait 1");
 		player.Do("click UI Root/Instruction/SkipButton");
 		return player;
+	}
+
+	// an enemy put on lane 0 as the game's own spawners do (Summon, Product); still: it keeps its place
+	public static Enemy Spawn(Player p, string name, Vector3 pos, bool still = true)
+	{
+		GameObject go = Object.Instantiate(GameManager.GetPrefabs(name), pos, Quaternion.identity) as GameObject;
+		go.name = name;
+		Enemy e = go.GetComponent<Enemy>();
+		e.SetPath(GameManager.instance.GetMap().GetPath(0));
+		e.SetPathIndex(1);
+		go.transform.parent = GameManager.instance.enemyGroup;
+		p.Do("wait 0.05");
+		if(still) {
+			e.SetSpeed(0);
+			e.canAttack = false;
+		}
+		return e;
 	}
 
 	public static string Text(string path)
