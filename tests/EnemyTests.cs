@@ -291,8 +291,8 @@ public class EnemyTests
 	public void ANewEnemysButtonShowsItsBoardAndPausesTheGame()
 	{
 		Player p = Level(true);
-		Play.CallWave(p);
-		Assert.Contains("UI Root/NewEnemyGroup/Grunt/Icon [Grunt]", p.Do("wait 1"));
+		Assert.Contains("UI Root/NewEnemyGroup/Grunt/Icon [Grunt]", Play.CallWave(p));
+		p.Do("wait 1");
 		Assert.Equal(55, Player.Find("UI Root/NewEnemyGroup/Grunt").transform.localPosition.x, 1);
 		string board = p.Do("click UI Root/NewEnemyGroup/Grunt/Button");
 		Assert.Contains("UI Root/NewEnemyBoard/Name: \"Grunt\"", board);

@@ -241,6 +241,15 @@ public class HeroTests
 		p.Do("tap 54 -26");
 		p.Do("wait 11");
 		Assert.All(Soldiers, s => Assert.True(s.armor == 0 && s.damageMin == 2));
+
+		// a mine laid under an enemy goes off at once and leaves nothing for the next enemy on that spot
+		Vector3 spot = hero.transform.position;
+		Play.Spawn(p, "Brute", spot);
+		hero.GetComponent<Detonate>().attackTime = 0;
+		p.Do("wait 0.1");
+		Assert.DoesNotContain(Engine.Roots(), r => r.GetComponent<Mine>() != null && Vector3.Distance(r.transform.position, spot) < 3);
+		Play.Spawn(p, "Runner", spot, false);
+		p.Do("wait 0.5");
 		Assert.Empty(Engine.Errors);
 	}
 

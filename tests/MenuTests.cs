@@ -81,7 +81,7 @@ public class MenuTests
 			p.Do("click UI Root/BattleBoard/ShowMore"));
 		p.Do("click UI Root/BattleBoard/FullDescription/CloseButton");
 		board = p.Do("click UI Root/BattleBoard/Modes/Heroic");
-		Assert.Contains("Description: \"Elite waves\\nFewer tower levels\\nNo lives to spare\"", board);
+		Assert.Contains("Description: \"Elite waves\\nAll tower levels\\nNo lives to spare\"", board);
 		Assert.Contains("- UI Root/BattleBoard/ShowMore", board);
 		Assert.Contains("[battle_text_hard]", p.Do("click UI Root/BattleBoard/DifficultButton"));
 		Assert.Contains("[battle_text_normal]", p.Do("click UI Root/BattleBoard/DifficultButton"));

@@ -76,11 +76,11 @@ public static class Play
 		return GameManager.instance.enemyGroup.GetComponentsInChildren<Enemy>();
 	}
 
-	// the incoming button of that lane clicked twice (mark, then call)
-	public static void CallWave(Player player, string lane = "Lane0")
+	// the incoming button of that lane clicked twice (mark, then call); what the call shows
+	public static string CallWave(Player player, string lane = "Lane0")
 	{
 		player.Do("click UI Root/IncommingGroup/" + lane);
-		player.Do("click UI Root/IncommingGroup/" + lane);
+		return player.Do("click UI Root/IncommingGroup/" + lane);
 	}
 
 	// the slot picked (pick: "tap X Z" or "click PATH"), then the build board's button clicked twice (mark, then build); what the last click shows

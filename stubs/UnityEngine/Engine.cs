@@ -109,6 +109,7 @@ namespace UnityEngine
 				if (!c.done && c.frame != Time.frameCount && Ready(c)) Step(c);
 			routines.RemoveAll(c => c.done);
 			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.started && b.live && !b.destroyed) Call(b, "LateUpdate");
+			Starts(); // as in Unity, what this frame made starts before it takes part in a physics step
 			Physics.Triggers();
 			for (List<(Object obj, double at)> due; (due = doomed.FindAll(d => d.at <= now + 1e-6)).Count > 0;)
 			{
