@@ -49,7 +49,7 @@ public class Player
 			case "quit": Engine.QuitRequested = true; return "";
 			default: return "unknown command: " + words[0] + "\n";
 			}
-		} catch(Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException) {
+		} catch(Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is System.IO.IOException) {
 			return "bad command: " + line + "\n";
 		}
 		return Changes();
@@ -62,7 +62,7 @@ public class Player
 
 	static Vector3 Ground(string x, string z)
 	{
-		return Camera.main.WorldToScreenPoint(new Vector3(Number(x), 0, Number(z)));
+		return (Camera.main ?? throw new ArgumentException("no camera")).WorldToScreenPoint(new Vector3(Number(x), 0, Number(z)));
 	}
 
 	void Click(string path)
