@@ -251,6 +251,16 @@ public class HeroTests
 		Play.Spawn(p, "Runner", spot, false);
 		p.Do("wait 0.5");
 		Assert.Empty(Engine.Errors);
+
+		// a mine whose timer runs out in the frame in which the next one is laid beside it blows that one too, collider and all
+		System.Func<Mine> near = () => Engine.Roots().Select(r => r.GetComponent<Mine>()).FirstOrDefault(m => m != null && Vector3.Distance(m.transform.position, hero.transform.position) < 3);
+		WaitFor(p, () => near() != null, 20);
+		near().SetTime(0);
+		hero.GetComponent<Detonate>().attackTime = 0;
+		p.Do("wait 0.1");
+		Play.Spawn(p, "Runner", hero.transform.position, false);
+		p.Do("wait 0.5");
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]

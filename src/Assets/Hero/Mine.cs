@@ -15,7 +15,7 @@ public class Mine : MonoBehaviour {
 	public bool exploded;
 
 	// Use this for initialization
-	void Start ()
+	void Awake ()
 	{
 		this.transform.localScale = new Vector3(3,3,3);
 		boxCollider = this.GetComponent<BoxCollider>();
