@@ -72,7 +72,7 @@ public class Player
 			throw new ArgumentException(path);
 		}
 		if(obj.collider != null && !InUI(obj.transform)) {
-			Tap(Camera.main.WorldToScreenPoint(obj.collider.bounds.center));
+			Tap((Camera.main ?? throw new ArgumentException("no camera")).WorldToScreenPoint(obj.collider.bounds.center));
 		} else {
 			obj.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			Engine.Frame();
@@ -107,8 +107,9 @@ public class Player
 			string name = part;
 			int nth = 1;
 			int mark = part.LastIndexOf('#');
-			if(mark > 0 && int.TryParse(part.Substring(mark + 1), out nth)) {
+			if(mark > 0 && int.TryParse(part.Substring(mark + 1), out int n)) {
 				name = part.Substring(0, mark);
+				nth = n;
 			}
 			found = Child(found, name, nth);
 			if(found == null) {

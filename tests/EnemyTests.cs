@@ -92,7 +92,7 @@ public class EnemyTests
 		Assert.Equal(0, medic.GetSpeed());
 		p.Do("wait 4.5");
 		Assert.Equal(8, medic.GetSpeed());
-		Assert.Equal(77, medic.health);
+		Assert.Equal(77 + 6, medic.health); // its own Heal, and the Priest's aura that it walked through, its centre first just outside
 
 		Assert.Equal(3, buffed.GetSpeed());
 		Assert.Equal(1, buffed.GetArmor());

@@ -85,7 +85,7 @@ public class BombingRun : HeroSkill {
 		foreach (var c in list) {
 			var u = c.gameObject.GetComponent<Unit>();
 			if (u != null && u.GetTeam() < 0) {
-				int damage = UnityEngine.Random.Range(this.hero.GetDamageMin(), this.hero.GetDamageMax() + 1);
+				int damage = this.damage;
 				u.OnAttacked(damage);
 			}
 		}

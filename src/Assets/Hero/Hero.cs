@@ -173,7 +173,7 @@ public class Hero : AllyUnit
 								
 								if (hitList.Count % 2 == 0 && hitList[hitList.Count -1].transform.parent != hitList[hitList.Count -2].transform.parent) {
 										//确保最后一点一定是起点终点配对出现
-										hitList.Remove (hits [hitList.Count - 2]);
+										hitList.RemoveAt (hitList.Count - 2);
 								}
 						}
 						

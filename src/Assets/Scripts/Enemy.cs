@@ -50,6 +50,10 @@ public class Enemy : Unit {
 
   public void Killed()
   {
+    if (IsDied())
+    {
+      return;
+    }
     SetDie();
     gameManager.GetBonusGold(this.GetBounty());
   }
@@ -144,7 +148,7 @@ public class Enemy : Unit {
     if (status == IDLE)
     {
       int index = pathIndex + 1;
-      if (pathIndex < path.points.Length - 1)
+      if (pathIndex < path.points.Length - 2)
       {
         Vector3 p = Ulti.GetProject(transform.position, path.points[pathIndex], path.points[pathIndex + 1]);
         if (Vector3.Distance(p, path.points[pathIndex]) > Vector3.Distance(path.points[pathIndex], path.points[pathIndex + 1]))

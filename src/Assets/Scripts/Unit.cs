@@ -740,7 +740,7 @@ public virtual void OnAttacked(int damage, int damageType)
 	}
 	
 	health = health - damage;
-	if (health <= 0)
+	if (health <= 0 && !died)
 	{
 		SetDie();
 		if (team == -1)
@@ -805,7 +805,7 @@ public void OnAttacked(Tower tower)
 	if (tower.damageCreate > 0)
 	{
 		int rate = UnityEngine.Random.Range(0, 100);
-		if (rate <= tower.damageCreate)
+		if (rate < tower.damageCreate)
 		{
 			damage *= 2;
 		}
@@ -828,7 +828,7 @@ public void OnAttacked(Tower tower)
 		if (tower.stunRate > 0)
 		{
 			int rate = UnityEngine.Random.Range(0, 100);
-			if (rate <= tower.stunRate)
+			if (rate < tower.stunRate)
 			{
 				SetStun(tower.stunTime);
 			}
@@ -837,7 +837,7 @@ public void OnAttacked(Tower tower)
 		if (tower.slowRate > 0)
 		{
 			int rate = UnityEngine.Random.Range(0, 100);
-			if (rate <= tower.slowRate)
+			if (rate < tower.slowRate)
 			{
 				SetSlow(tower.slowTime, tower.slowSpeed);
 			}

@@ -135,7 +135,7 @@ public class ClusterLauncher : SpecialSkill
             float nextDistance = Vector3.Distance(currentPoint, nextPoint);
             if (distance + nextDistance >= range)
             {
-                Vector3 delta = (nextPoint - currentPoint).normalized * range;
+                Vector3 delta = (nextPoint - currentPoint).normalized * (range - distance);
                 yield return new WaitForSeconds(0.2f);
                 StartCoroutine(ActiveBomb(currentPoint + delta, aoe));
 
@@ -181,7 +181,7 @@ public class ClusterLauncher : SpecialSkill
             float nextDistance = Vector3.Distance(currentPoint, nextPoint);
             if (distance + nextDistance >= range)
             {
-                Vector3 delta = (nextPoint - currentPoint).normalized * range;
+                Vector3 delta = (nextPoint - currentPoint).normalized * (range - distance);
                 yield return new WaitForSeconds(0.2f);
                 StartCoroutine(ActiveBomb(currentPoint + delta, aoe));
 

@@ -59,7 +59,7 @@ public class DeathRay : SpecialSkill
         if (attackTime <= 0)
         {
             int r = Random.Range(0, 100);
-            if (r <= chance)
+            if (r < chance)
             {
                 KillAnEnemy();
             }

@@ -168,20 +168,22 @@ public class UnitConfig  {
 			}
 			int[] levels=MapSelect.gameData.upgrades;
 			List<object> configs=GetUpgradeConfig(techName);
+			buildCost[techName]=0;
+			specialCost[techName]=0;
 			for(int i=0;i<GameData.TECH_LEVEL_MAX;i++)
 			{
 				bool enable=i<levels[index];
 				Dictionary<string,object> config=configs[i] as Dictionary<string,object>;
-				if(config.ContainsKey("buildcost"))
+				if(enable && config.ContainsKey("buildcost"))
 				{
 					int cost=(int)(long)config["buildcost"];
-					buildCost[techName]=enable?cost:0;
+					buildCost[techName]=cost;
 				}
 
-				if(config.ContainsKey("specialcost"))
+				if(enable && config.ContainsKey("specialcost"))
 				{
 					int cost=(int)(long)config["specialcost"];
-					specialCost[techName]=enable?cost:0;
+					specialCost[techName]=cost;
 				}
 			}
 			index++;

@@ -119,7 +119,7 @@ public class Tower : Building
     void UpdateTowerConfig()
     {
         config = UnitConfig.GetTowerConfig(name);
-        if(config.ContainsKey("sound"))
+        if(config != null && config.ContainsKey("sound"))
         {
             soundConfig = config["sound"] as Dictionary<string, object>;
         }
@@ -149,7 +149,7 @@ public class Tower : Building
         if (config.ContainsKey("special"))
         {
             Dictionary<string, object> specialConfig = config["special"] as Dictionary<string, object>;
-            string[] strs = new string[2];
+            string[] strs = new string[specialConfig.Count];
             specialConfig.Keys.CopyTo(strs, 0);
             specialSkills = new SpecialSkill[strs.Length];
             int num = 0;

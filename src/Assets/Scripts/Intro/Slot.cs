@@ -104,7 +104,11 @@ public class Slot : MonoBehaviour
             //禁用建筑和fow
             b.enabled = false;
             b.transform.GetComponent<BoxCollider>().enabled = false;
-            b.transform.GetComponent<FogOfWarRevealer>().enabled = false;
+            FogOfWarRevealer fwr = b.transform.GetComponent<FogOfWarRevealer>();
+            if (fwr != null)
+            {
+                fwr.enabled = false;
+            }
         }
         else
         {

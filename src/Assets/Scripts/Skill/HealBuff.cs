@@ -25,6 +25,8 @@ public class HealBuff : UnitSkill {
 				float distance = Vector3.Distance (transform.position, unit.transform.position);
 				if (distance > aoe) {
 					unit.SetHealUnit(null);
+					healUnits.RemoveAt(i);
+					continue;
 				}
 				
 				i ++;

@@ -41,7 +41,7 @@ public class Product : UnitSkill {
 				}
 			}
 
-			if(skillData.ContainsKey("sound")) {
+			if(productTime > 0 && skillData.ContainsKey("sound")) {
 				string path = (string)skillData["sound"];
 				gameManager.PlaySound(path, transform.position);
 			}

@@ -52,7 +52,7 @@ public class Sniper : SpecialSkill {
 		if (attackTime <= 0)
 		{	
 			int r = Random.Range(0,100);
-			if(r <= chance)
+			if(r < chance)
 			{
 				KillAnEnemy();
 			}
@@ -101,7 +101,7 @@ public class Sniper : SpecialSkill {
 			target.Killed ();	
 			gameManager.OnSniperHeadShot();
 			target = null;
-			Destroy(particle);
 		}
+		Destroy(particle);
 	}
 }

@@ -179,6 +179,9 @@ public class BuildBoard : MonoBehaviour {
 	}
 	public void OnArtilleryBtnClick(GameObject button){
 		if (!button.GetComponent<UIImageButton>().enabled){
+			if (button.transform.FindChild("Icon").GetComponent<UISprite>().spriteName == "lock_icon"){
+				gameManager.towerDescription.ShowLockDesctiption(transform.localPosition);
+			}
 			return;
 		}
 		if (markButton == button){

@@ -191,7 +191,11 @@ public class Bombard : Skill {
 			particle.SetActive(true);
 		}
 		particle.transform.position = pos +Vector3.up*1f;
-		FogOfWarRevealer fowr =particle.AddComponent<FogOfWarRevealer>();
+		FogOfWarRevealer fowr =particle.GetComponent<FogOfWarRevealer>();
+		if(fowr ==null)
+		{
+			fowr =particle.AddComponent<FogOfWarRevealer>();
+		}
 		fowr.radius = aoe+10f;
 		particle.GetComponent<ParticleSystem>().Play(true);
 		StartCoroutine(InactiveParticle(particle,4f));

@@ -128,7 +128,7 @@ public class MobilTurret : Tower {
 	void Fire()
 	{
 		
-		int damage = Random.Range(damageMin,damageMax);
+		int damage = Random.Range(damageMin,damageMax+1);
 		target.OnAttacked(damage);
 		foreach(ParticleSystem p in attackParticles)
 		{

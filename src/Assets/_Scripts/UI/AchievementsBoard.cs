@@ -74,7 +74,7 @@ public class AchievementsBoard : MonoBehaviour
                 index++;
             }
         }
-        pageCount = UnitConfig.achievementValue.Length / (ROWS * COMLUMNS) + 1;
+        pageCount = (UnitConfig.achievementValue.Length + ROWS * COMLUMNS - 1) / (ROWS * COMLUMNS);
     }
     void UpdatePage()
     {

@@ -796,6 +796,10 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 		}
+		WaveConfig lastWave = level.GetCurrentWave();
+		if(wave == maxWave && (lastWave.GetLastGroup() == null || lastWave.GetLastGroup().IsStarted())) {
+			lastGroupStarted = true;
+		}
 	}
 	
 	void UpdateEnemyWaves() {
@@ -1696,6 +1700,7 @@ public class GameManager : MonoBehaviour {
 		foreach(MapPath path in paths) {
 			Transform icon = incommingGroup.GetChild(laneId);
 			if(icon.gameObject.activeSelf) {
+				showedID = 0;
 				Vector3 p1 = path.points[0];
 				Vector3 screenPosition = Camera.mainCamera.WorldToScreenPoint(p1);
 				screenPosition.z = 0;

@@ -107,6 +107,7 @@ public class SpecialSkillBoard : MonoBehaviour
 			}
 
 			icon.spriteName = iconName;
+			buttons[count].name = iconName;
 			icon.MakePixelPerfect();
 
 			int maxLevel = UnitConfig.GetSpecialMaxLevel(building.name, skill.skillName);

@@ -46,8 +46,11 @@ public class Barrack : Building {
 					units[i] = oldUnit.UpgradeUnit(unitName) as AllyUnit;
 					units[i].SetSplash(GetComponent<Splash>());
 					units[i].SetBarrack (this);
+					units[i].SetHighAim(GetComponent<HighAim>());
+					units[i].SetEntanglement(GetComponent<Entanglement>());
+					units[i].SetDualWield(GetComponent<DualWield>());
 				}
-				slots[i] = spawTime;
+				slots[i] = respawnTime;
 			}
 			oldUnits = null;
 		}
