@@ -92,7 +92,7 @@ public class EnemyTests
 		Assert.Equal(0, medic.GetSpeed());
 		p.Do("wait 4.5");
 		Assert.Equal(8, medic.GetSpeed());
-		Assert.Equal(77 + 6, medic.health); // its own Heal, and the Priest's aura that it walked through, its centre first just outside
+		Assert.Equal(45 + 32 + 6, medic.health); // its own Heal, and the Priest's aura, which its collider enters while its centre is still just outside
 
 		Assert.Equal(3, buffed.GetSpeed());
 		Assert.Equal(1, buffed.GetArmor());
@@ -108,7 +108,7 @@ public class EnemyTests
 	public void HiveAndNecroBringCrawlersOnTheirLane()
 	{
 		Player p = Level();
-		Play.Spawn(p, "Hive", At);
+		Enemy hive = Play.Spawn(p, "Hive", At);
 		Enemy necro = Play.Spawn(p, "Necro", At + new Vector3(30, 0, 0), false);
 		p.Do("wait 5.1");
 		Assert.Equal(0, necro.GetSpeed());
@@ -120,6 +120,14 @@ public class EnemyTests
 		Assert.Same(necro.GetPath(), crawler.GetPath());
 		p.Do("wait 12");
 		Assert.Equal(6, Count("Crawler"));
+
+		// with its three crawlers alive (held still) the hive makes no more and plays no hatching sound once the last one's has ended
+		Options.options = new Options();
+		foreach(Enemy c in Play.Enemies()) {
+			c.SetSpeed(0);
+		}
+		p.Do("wait 6");
+		Assert.DoesNotContain(Engine.Roots().SelectMany(r => r.GetComponentsInChildren<AudioSource>()), a => a.transform.position == hive.transform.position);
 		Assert.Empty(Engine.Errors);
 	}
 

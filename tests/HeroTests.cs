@@ -98,6 +98,27 @@ public class HeroTests
 		p.Do("click Assault");
 		Assert.True(hero.IsFocusing());
 		Assert.True(Shown("UI Root/HeroGroup/HeroButton/Selected"));
+
+		// on the way back two small barriers stand before the rock: one of two boxes side by side, one of a single box
+		foreach(float[] boxes in new[] { new[] { 55.6f, 0, 55.5f, -1.5f }, new[] { 55.4f, -4 } }) {
+			GameObject barrier = new GameObject("Barrier");
+			barrier.AddComponent<BlockGroup>();
+			for(int i = 0; i < boxes.Length; i += 2) {
+				GameObject box = new GameObject("Box");
+				box.layer = 9;
+				box.transform.parent = barrier.transform;
+				box.transform.position = new Vector3(boxes[i], 0, boxes[i + 1]);
+				box.AddComponent<BoxCollider>();
+			}
+		}
+		p.Do("wait 0.1");
+		p.Do("tap 54 -26");
+		for(int i = 0; i < 30; i++) {
+			p.Do("wait 0.2");
+			Vector3 at = hero.transform.position;
+			Assert.False(at.x > 46.5f && at.x < 55.5f && at.z > -15.5f && at.z < -10.5f, "inside the rock at " + at);
+		}
+		Assert.True(Vector3.Distance(hero.transform.position, new Vector3(54, 0, -26)) < 1);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -268,9 +289,14 @@ public class HeroTests
 	{
 		Player p = Fight(4, out Hero hero);
 		WaitFor(p, () => hero.GetTarget() != null);
+		foreach(Enemy e in Play.Enemies()) {
+			e.SetHealth(1000);
+		}
 		hero.GetComponent<BombingRun>().attackTime = 0;
 		p.Do("wait 0.6");
 		Assert.True(Engine.Roots().Count(r => r.name == "ClusterLauncherExplosion(Clone)") >= 2);
+		// a bomb deals level 3's 60 (the hero's own blows, 24-28, at most twice in that time, fall short)
+		Assert.Contains(Play.Enemies(), e => e.health <= 1000 - 60);
 
 		Reborn reborn = hero.GetComponent<Reborn>();
 		foreach(long chance in new long[] { 100, 0 }) {

@@ -21,6 +21,16 @@ public class LevelTests
 		player.Do("wait 20");
 		Assert.True(int.Parse(Play.Text("UI Root/WaveInfo/HeartText")) < 20);
 		Assert.Equal("WAVE   2/8", Play.Text("UI Root/WaveInfo/WaveText"));
+
+		// one that stands idle past the end of the last segment (pushed there in a fight) walks back to it and leaks
+		MapPath lane = GameManager.instance.GetMap().GetPath(0);
+		Enemy past = Play.Spawn(player, "Grunt", lane.points[11] + new Vector3(3, 0, -1), false);
+		past.SetPathIndex(10);
+		past.SetStatus(Unit.IDLE);
+		int hearts = int.Parse(Play.Text("UI Root/WaveInfo/HeartText"));
+		player.Do("wait 2");
+		Assert.True(past == null);
+		Assert.Equal(hearts - 1, int.Parse(Play.Text("UI Root/WaveInfo/HeartText")));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -46,6 +56,15 @@ public class LevelTests
 		player.Do("wait 30");
 		Assert.True(GameManager.instance.achievementData.enemiesCount > 0);
 		Assert.True(Play.Gold() > 430);
+
+		// two lethal hits in one frame pay the bounty once
+		Enemy grunt = Play.Spawn(player, "Grunt", new Vector3(-10, 0, 39));
+		int gold = Play.Gold(), kills = GameManager.instance.achievementData.enemiesCount;
+		grunt.OnAttacked(1000);
+		grunt.OnAttacked(1000);
+		player.Do("wait 0.1");
+		Assert.Equal(gold + grunt.GetBounty(), Play.Gold());
+		Assert.Equal(kills + 1, GameManager.instance.achievementData.enemiesCount);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -70,14 +89,20 @@ public class LevelTests
 	static void ClearWaves(Player player)
 	{
 		for(int i = 0; i < 400 && !GameManager.instance.resultBoard.gameObject.activeSelf; i++) {
-			foreach(Enemy enemy in Play.Enemies()) {
-				if(enemy.gameManager != null) {
-					enemy.OnAttacked(100000);
-				}
-			}
-			player.Do("wait 1");
-			CloseBoard(player);
+			Kill(player);
 		}
+	}
+
+	// kills what is on the lanes, then a second passes
+	static void Kill(Player player)
+	{
+		foreach(Enemy enemy in Play.Enemies()) {
+			if(enemy.gameManager != null) {
+				enemy.OnAttacked(100000);
+			}
+		}
+		player.Do("wait 1");
+		CloseBoard(player);
 	}
 
 	// the new-skill and new-enemy boards pause the game until closed
@@ -109,6 +134,30 @@ public class LevelTests
 		new Player("menu");
 		Assert.True(MapSelect.gameData.maps[1].enabled);
 		Assert.True(Player.Find("UI Root/MapButtons/2").GetComponent<UIImageButton>().enabled);
+	}
+
+	[Fact]
+	public void DestroyingThePortalOfTheLastGroupStillWinsOnceTheRestIsCleared()
+	{
+		// the last wave's last group comes through lane 1's portal; the waves 4 s apart
+		Player player = Play.Level1(0, level => {
+			int n = 0;
+			foreach(WaveConfig w in level.GetComponentsInChildren<WaveConfig>()) {
+				w.startTime = 4 * n++;
+			}
+			level.FindChild("WaveManager/Wave8/G4").GetComponent<GroupConfig>().laneId = 1;
+		});
+		Play.CallWave(player, "Lane0");
+		for(int i = 0; i < 60 && Play.Text("UI Root/WaveInfo/WaveText") != "WAVE   8/8"; i++) {
+			Kill(player);
+		}
+		for(int i = 0; i < 12; i++) {
+			Kill(player);
+		}
+		Player.Find("Portal(Clone)").GetComponent<Portal>().OnAttacked(1000);
+		ClearWaves(player);
+		Assert.True(GameManager.instance.resultBoard.gameObject.activeSelf);
+		Assert.True(GameManager.instance.resultBoard.win);
 	}
 
 	[Theory]

@@ -27,10 +27,11 @@ public static class Play
 		return player;
 	}
 
-	// campaign level 1 with the given hero (GameData.hero, 0: none; heroes 4-6 bought in the menu), its instruction skipped
-	public static Player Level1(int hero)
+	// campaign level 1 with the given hero (GameData.hero, 0: none; heroes 4-6 bought in the menu), its instruction skipped; edit changes the level asset first
+	public static Player Level1(int hero, System.Action<Transform> edit = null)
 	{
 		NewEngine();
+		edit?.Invoke((Resources.Load("Levels/Level1/Level1") as GameObject).transform);
 		MapSelect.gameData = new GameData();
 		MapSelect.gameData.hero = hero;
 		if(hero > 3) {

@@ -304,6 +304,38 @@ public class TowerTests
 	}
 
 	[Fact]
+	public void TheClusterLauncherDropsItsBombsARangeApartAlongTheLanePastACorner()
+	{
+		Player p = Start(MapSelect.HEROIC);
+		Build(p, 3, "Artillery");
+		Game.GetBonusGold(100000);
+		Game.SetSelectedObject(At(3).gameObject);
+		Game.UpgradeCurrentBuilding(3);
+		p.Do("wait 0.1");
+		Game.SetSelectedObject(At(3).gameObject);
+		Game.UpgradeSpecialSkill(0);
+		// about 3 before lane 0's corner at (20, 38): the bomb on its right is the rest of the range past the corner
+		Enemy target = Play.Spawn(p, "Grunt", new Vector3(17, 0, 38.12f));
+		target.SetHealth(100000);
+		Play.WaitFor(p, () => ((Tower) At(3)).GetTarget() == target, 5, 0.1f);
+		At(3).GetComponent<ClusterLauncher>().attackTime = 0;
+		var bombs = new System.Collections.Generic.List<Vector3>();
+		for(int i = 0; i < 30; i++) {
+			Engine.Frame();
+			foreach(ClusterLaucherBomb bomb in Engine.Roots().Select(r => r.GetComponent<ClusterLaucherBomb>()).Where(b => b != null)) {
+				if(!bombs.Contains(bomb.targetPostion)) {
+					bombs.Add(bomb.targetPostion);
+				}
+			}
+		}
+		Assert.Equal(3, bombs.Count);
+		Vector3 corner = new Vector3(20, 0, 38);
+		Vector3 right = bombs.Skip(1).OrderBy(b => Vector3.Distance(b, corner)).First();
+		Near(corner + (new Vector3(34, 0, 26) - corner).normalized * (7 - Vector3.Distance(bombs[0], corner)), right);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void CampaignLocksUpgradesAndTheTechTreeAddsRangeAndCutsCosts()
 	{
 		Play.NewEngine();
@@ -327,6 +359,10 @@ public class TowerTests
 		Assert.Equal("lock_icon", Game.upgradeBoard.upgradeButton.name);
 		Assert.Contains("Name: \"Locked\"", p.Do("click " + Boards + "UpgradeBoard/lock_icon"));
 		Assert.Equal("LMGTurret", At(5).name);
+		// a later level that also cuts the cost, not bought yet, keeps the cut of the one bought
+		((System.Collections.Generic.Dictionary<string, object>) UnitConfig.GetUpgradeConfig("ranged")[4])["buildcost"] = 20L;
+		UnitConfig.UpdateUpgradeConfig();
+		Assert.Equal(63, UnitConfig.GetBuildingCost("LMGTurret"));
 		Start(MapSelect.CAMPAIGN);
 		Assert.Equal(70, UnitConfig.GetBuildingCost("LMGTurret"));
 	}
