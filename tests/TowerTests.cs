@@ -48,6 +48,17 @@ public class TowerTests
 		return At(slot);
 	}
 
+	// a building of that type on that slot, upgraded to that level with gold given for it
+	static Building Upgraded(Player p, int slot, string type, int level)
+	{
+		Build(p, slot, type);
+		Game.GetBonusGold(100000);
+		Game.SetSelectedObject(At(slot).gameObject);
+		Game.UpgradeCurrentBuilding(level);
+		p.Do("wait 0.1");
+		return At(slot);
+	}
+
 	// a button of a board clicked twice (mark, then do); its name changes with its icon
 	static string Twice(Player p, GameObject button)
 	{
@@ -280,12 +291,7 @@ public class TowerTests
 	public void EverySpecialSkillOfTheTopBuildingsTakesEffectInPlay(string type, int level, string name, string counters)
 	{
 		Player p = Start(MapSelect.HEROIC, l => { l.FindChild("LevelManager").GetComponent<LevelConfig>().heart = 999; Wave(l, "Brute", 12, 2); });
-		Build(p, 2, type);
-		Game.GetBonusGold(100000);
-		Game.SetSelectedObject(At(2).gameObject);
-		Game.UpgradeCurrentBuilding(level);
-		p.Do("wait 0.1");
-		Building b = At(2);
+		Building b = Upgraded(p, 2, type, level);
 		Assert.Equal(name, b.name);
 		Game.SetSelectedObject(b.gameObject);
 		for(int i = 0; i < b.specialSkills.Length; i++) {
@@ -307,12 +313,7 @@ public class TowerTests
 	public void TheClusterLauncherDropsItsBombsARangeApartAlongTheLanePastACorner()
 	{
 		Player p = Start(MapSelect.HEROIC);
-		Build(p, 3, "Artillery");
-		Game.GetBonusGold(100000);
-		Game.SetSelectedObject(At(3).gameObject);
-		Game.UpgradeCurrentBuilding(3);
-		p.Do("wait 0.1");
-		Game.SetSelectedObject(At(3).gameObject);
+		Game.SetSelectedObject(Upgraded(p, 3, "Artillery", 3).gameObject);
 		Game.UpgradeSpecialSkill(0);
 		// about 3 before lane 0's corner at (20, 38): the bomb on its right is the rest of the range past the corner
 		Enemy target = Play.Spawn(p, "Grunt", new Vector3(17, 0, 38.12f));
@@ -404,12 +405,7 @@ public class TowerTests
 	public void TheRailGunsOamGoesToItsMovedRallyPoint()
 	{
 		Player p = Start(MapSelect.HEROIC);
-		Build(p, 2, "Artillery");
-		Game.GetBonusGold(1000);
-		Game.SetSelectedObject(At(2).gameObject);
-		Game.UpgradeCurrentBuilding(4);
-		p.Do("wait 0.1");
-		Building railGun = At(2);
+		Building railGun = Upgraded(p, 2, "Artillery", 4);
 		p.Do("click " + Path(railGun));
 		Twice(p, Game.specialSkillBoard.buttons[1]);
 		p.Do("wait 15");
