@@ -75,6 +75,16 @@ public class HeroTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// six seconds of the hero's walk, never inside level 1's rock
+	static void WalkOutsideTheRock(Player p, Hero hero)
+	{
+		for(int i = 0; i < 30; i++) {
+			p.Do("wait 0.2");
+			Vector3 at = hero.transform.position;
+			Assert.False(at.x > 46.5f && at.x < 55.5f && at.z > -15.5f && at.z < -10.5f, "inside the rock at " + at);
+		}
+	}
+
 	[Fact]
 	public void AFocusedHeroWalksAroundTheRockToATappedLaneAndIgnoresTapsOffTheLanes()
 	{
@@ -88,11 +98,7 @@ public class HeroTests
 
 		p.Do("tap 56 6");
 		Assert.False(Shown("UI Root/HeroGroup/HeroButton/Selected"));
-		for(int i = 0; i < 30; i++) {
-			p.Do("wait 0.2");
-			Vector3 at = hero.transform.position;
-			Assert.False(at.x > 46.5f && at.x < 55.5f && at.z > -15.5f && at.z < -10.5f, "inside the rock at " + at);
-		}
+		WalkOutsideTheRock(p, hero);
 		Assert.True(Vector3.Distance(hero.transform.position, new Vector3(56, 0, 6)) < 1);
 
 		p.Do("click Assault");
@@ -113,11 +119,7 @@ public class HeroTests
 		}
 		p.Do("wait 0.1");
 		p.Do("tap 54 -26");
-		for(int i = 0; i < 30; i++) {
-			p.Do("wait 0.2");
-			Vector3 at = hero.transform.position;
-			Assert.False(at.x > 46.5f && at.x < 55.5f && at.z > -15.5f && at.z < -10.5f, "inside the rock at " + at);
-		}
+		WalkOutsideTheRock(p, hero);
 		Assert.True(Vector3.Distance(hero.transform.position, new Vector3(54, 0, -26)) < 1);
 		Assert.Empty(Engine.Errors);
 	}
