@@ -57,11 +57,15 @@ public class LevelTests
 		Assert.True(GameManager.instance.achievementData.enemiesCount > 0);
 		Assert.True(Play.Gold() > 430);
 
-		// two lethal hits in one frame pay the bounty once
+		// lethal hits in one frame pay the bounty and the tower's gold once, and leave no health bar
 		Enemy grunt = Play.Spawn(player, "Grunt", new Vector3(-10, 0, 39));
 		int gold = Play.Gold(), kills = GameManager.instance.achievementData.enemiesCount;
+		int bars = GameManager.instance.healthBarGroup.childCount;
+		tower.bonusGold = 1;
 		grunt.OnAttacked(1000);
-		grunt.OnAttacked(1000);
+		grunt.OnAttacked(tower);
+		grunt.OnAttacked(tower);
+		Assert.Equal(bars, GameManager.instance.healthBarGroup.childCount);
 		player.Do("wait 0.1");
 		Assert.Equal(gold + grunt.GetBounty(), Play.Gold());
 		Assert.Equal(kills + 1, GameManager.instance.achievementData.enemiesCount);

@@ -191,12 +191,13 @@ public class SkillTests
 	[Fact]
 	public void TechLevelsFromTheSaveChangeTheSkills()
 	{
-		Player p = Battle(shocktroop: 3, bombard: 4);
+		Player p = Battle(shocktroop: 4, bombard: 4);
 		Assert.Equal(16, Bar("ShockTroop").GetComponent<Skill>().GetRecharge());
 		Assert.Equal(65, Bar("Bombard").GetComponent<Skill>().GetRecharge());
 		p.Do("click UI Root/SkillGroup/ShockTroop");
 		p.Do("tap 58 8");
 		Assert.All(Troops, t => Assert.Equal(45, t.GetHealthMax()));
+		Assert.All(Troops, t => Assert.Equal(1, t.armor));
 	}
 
 	[Fact]

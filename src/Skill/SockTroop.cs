@@ -143,6 +143,7 @@ public class SockTroop : Skill
             unit.SetHealth(health);
             unit.SetHealthMax(health);
             unit.SetDamage(damageMin, damageMax);
+            unit.SetArmor(armor);
             unit.lifeTime = lifeTime;
 
             unit.SetRange(range);

@@ -752,7 +752,7 @@ public virtual void OnAttacked(int damage, int damageType)
 			
 		}
 	}
-	else 
+	else if (health > 0)
 	{
 		if (healthBar == null)
 		{
@@ -857,9 +857,10 @@ public void OnAttacked(Tower tower)
 	int damageType = tower.GetDamageType();
 	int aoe = tower.GetAoe();
 	
+	bool alive = !died;
 	OnAttacked(damage, damageType, aoe);
 
-	if (died && team == -1)
+	if (alive && died && team == -1)
 	{
 		Enemy enemy = (Enemy)this;
 		int enemyBounty = tower.bonusGold;
