@@ -299,6 +299,13 @@ public class HeroTests
 		Assert.True(Engine.Roots().Count(r => r.name == "ClusterLauncherExplosion(Clone)") >= 2);
 		// a bomb deals level 3's 60 (the hero's own blows, 24-28, at most twice in that time, fall short)
 		Assert.Contains(Play.Enemies(), e => e.health <= 1000 - 60);
+		// the first bomb falls on the target, also just past a corner of its lane
+		Enemy target = (Enemy) hero.GetTarget();
+		Vector3 corner = target.GetPath().points[target.GetPathIndex()];
+		target.transform.position = corner + (target.transform.position - corner).normalized * 3;
+		Vector3 at = target.transform.position;
+		hero.GetComponent<BombingRun>().Attack(target);
+		Assert.Contains(Engine.Roots(), r => r.name == "ClusterLauncherExplosion(Clone)" && Vector3.Distance(r.transform.position, at) < 0.1f);
 
 		Reborn reborn = hero.GetComponent<Reborn>();
 		foreach(long chance in new long[] { 100, 0 }) {

@@ -159,10 +159,15 @@ public class TowerTests
 		Assert.Null(At(3));
 		Assert.True(Player.Find(SlotPath(3)).collider.enabled);
 
+		// a sale while slot 3 is being built leaves that slot closed
+		Play.Build(p, "click " + SlotPath(3), "Ranged");
 		p.Do("click " + Path(tower));
 		Twice(p, Game.specialSkillBoard.sellButton);
-		Assert.Equal(105 + 295, Gold);
+		Assert.Equal(35 + 295, Gold);
 		Assert.Null(At(4));
+		Assert.False(Player.Find(SlotPath(3)).collider.enabled);
+		p.Do("wait 1.2");
+		Assert.NotNull(At(3));
 		Assert.Empty(Engine.Errors);
 	}
 

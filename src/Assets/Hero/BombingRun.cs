@@ -40,14 +40,14 @@ public class BombingRun : HeroSkill {
 	}
 
 	IEnumerator ActiveBombLeft(Vector3 point, int pathIndex, MapPath path) {
-		float distance = 0;
+		float distance = range;
 		Vector3 nextPoint = path.points[pathIndex];
 		Vector3 currentPoint = point;
 		for (int i = 0; i < count;) {
 			float d = Vector3.Distance(currentPoint, nextPoint);
 			if (distance + d >= range) {
-				this.ActiveBomb(currentPoint, aoe);
-				Vector3 delta = (nextPoint - currentPoint).normalized * range;
+				Vector3 delta = (nextPoint - currentPoint).normalized * (range - distance);
+				this.ActiveBomb(currentPoint + delta, aoe);
 				yield return new WaitForSeconds(delay);
 				currentPoint += delta;
 				distance = 0;

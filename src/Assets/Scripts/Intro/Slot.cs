@@ -101,6 +101,11 @@ public class Slot : MonoBehaviour
                 b = cur;
             }
 
+            if (b == null) //建造中
+            {
+                emptySlot.SetEnable(false);
+                return;
+            }
             //禁用建筑和fow
             b.enabled = false;
             b.transform.GetComponent<BoxCollider>().enabled = false;

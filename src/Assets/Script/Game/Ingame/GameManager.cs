@@ -959,6 +959,7 @@ public class GameManager : MonoBehaviour {
 		barObj.transform.parent = buildBarGroup;
 		
 		selectedObject.collider.enabled = false;
+		selectedObject.GetComponent<EmptySlot>().slot.builded = true;
 		SetSelectedObject(null);
 		
 		if(slotMan.generator == null) {
