@@ -19,9 +19,9 @@ public class SockTroop : Skill
 
     public override void Start()
     {
-        base.Start();
-
         UpdateTechTreeConfig();
+
+        base.Start();
     }
 
     private void UpdateTechTreeConfig()

@@ -75,7 +75,7 @@ public class Map
     public Vector3 GetRandomPointInMap()
     {
         MapPath p =  paths[Random.Range(0, pathCount)];
-        int index = Random.Range(0, p.points.Length - 2);
+        int index = Random.Range(0, p.points.Length - 1);
         Vector3 retVal = Vector3.Lerp(p.points[index], p.points[index+1], Random.value);
         return retVal + new Vector3(Random.Range(-3, 3), 0, Random.Range(-3, 3));
     }

@@ -534,6 +534,7 @@ public void MoveTo(Vector3 endPos)
 public void Stop()
 {
 	moving = false;
+	SetStatus(IDLE);
 }
 
 public void SetStun(float stunTime)

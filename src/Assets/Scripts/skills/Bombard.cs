@@ -25,9 +25,9 @@ public class Bombard : Skill {
 	{}
 	public override void Start () {
 		name = BOMBARD;
-		base.Start();
 		recharge =80f;
 		UpdateTechTreeConfig();
+		base.Start();
 	}
 	
 	private void UpdateTechTreeConfig()

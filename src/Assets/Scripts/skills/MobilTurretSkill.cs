@@ -17,8 +17,8 @@ public class MobilTurretSkill : Skill {
 	
 	public override void Start () {
 		name = MOBITURRET;
-		base.Start();
 		UpdateTechTreeConfig();
+		base.Start();
 		
 	}
 	

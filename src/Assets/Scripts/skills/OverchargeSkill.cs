@@ -14,8 +14,8 @@ public class OverchargeSkill : Skill{
 	{}
 	public override void Start () {
 		name = OVERCHARGE;
-		base.Start();
 		UpdateTechTreeConfig();
+		base.Start();
 		
 	}
 	
