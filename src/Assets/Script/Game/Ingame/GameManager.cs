@@ -796,8 +796,8 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 		}
-		WaveConfig lastWave = level.GetCurrentWave();
-		if(wave == maxWave && (lastWave.GetLastGroup() == null || lastWave.GetLastGroup().IsStarted())) {
+		GroupConfig lastGroup = level.GetCurrentWave().GetLastGroup();
+		if(wave == maxWave && (lastGroup == null || lastGroup.IsStarted())) {
 			lastGroupStarted = true;
 		}
 	}
