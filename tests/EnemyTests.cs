@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// issue 7: enemies (unit skills, status effects, flying units, bosses, the new-enemy board, fog of war)
+// enemies (unit skills, status effects, flying units, bosses, the new-enemy board, fog of war)
 public class EnemyTests
 {
 	static readonly Vector3 At = new Vector3(-10, 0, 39);

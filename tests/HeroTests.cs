@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// issue 5: the hero on level 1, through the host's scenes
+// the hero on level 1, through the host's scenes
 public class HeroTests
 {
 	static GameManager Game => GameManager.instance;

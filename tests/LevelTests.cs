@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// issue 3: level 1 played from the menu, through the host's scenes
+// level 1 played from the menu, through the host's scenes
 public class LevelTests
 {
 	[Fact]
