@@ -148,14 +148,12 @@ public class Player
 	string Show(string path)
 	{
 		StringBuilder text = new StringBuilder();
-		Transform start = null;
 		if(path != "") {
 			GameObject obj = Find(path);
 			if(obj == null) {
 				return "no object " + path + "\n";
 			}
-			start = obj.transform;
-			Describe(start, path, true, text);
+			Describe(obj.transform, path, true, text);
 		} else {
 			Walk(null, "", true, text);
 		}

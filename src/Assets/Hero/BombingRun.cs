@@ -35,7 +35,7 @@ public class BombingRun : HeroSkill {
 			if (hero.GetStatus() != Unit.SPAWING && hero.GetTarget() != null) {
 				this.Attack ((Enemy)hero.GetTarget());
 			}
-			attackTime = (int)coolDown;
+			attackTime = coolDown;
 		}
 	}
 
@@ -85,7 +85,6 @@ public class BombingRun : HeroSkill {
 		foreach (var c in list) {
 			var u = c.gameObject.GetComponent<Unit>();
 			if (u != null && u.GetTeam() < 0) {
-				int damage = this.damage;
 				u.OnAttacked(damage);
 			}
 		}

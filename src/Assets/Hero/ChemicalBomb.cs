@@ -31,7 +31,7 @@ public class ChemicalBomb : HeroSkill {
 			if (hero.GetStatus() != Unit.SPAWING) {
 				Attack ();
 			}
-			attackTime = (int)coolDown;
+			attackTime = coolDown;
 		}
 	}
 

@@ -45,8 +45,7 @@ public class KnockBack : HeroSkill
 			var o = enemy.GetPath ().points [ii];
 			var dt = Vector3.Distance (current, o);
 			if (dd + dt > distance) {
-				Vector3 d = current + (o - current).normalized * (distance - dd);
-				current = d;
+				current = current + (o - current).normalized * (distance - dd);
 				break;
 			} else {
 				dd += dt;

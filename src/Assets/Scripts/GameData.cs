@@ -66,7 +66,7 @@ public class GameData
     public static void Save (GameData gameData)
     {
         Dictionary <string, object> gameDataDict = gameData.ToDictionary ();
-        string text = MiniJSON.Json.Serialize (gameDataDict as Dictionary <string, object>);
+        string text = MiniJSON.Json.Serialize (gameDataDict);
         
         string encryptText = Encrypt (text);
         PlayerPrefs.SetString ("data", encryptText);

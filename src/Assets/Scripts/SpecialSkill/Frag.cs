@@ -120,7 +120,7 @@ public class Frag : SpecialSkill {
 				if(nearUnit.transform.position.y >= -1)
 				{
 					
-					int damage = (int)Random.Range(damageMin, damageMax+1);
+					int damage = Random.Range(damageMin, damageMax+1);
 					
 					nearUnit.OnAttacked( damage);		
 				}

@@ -134,7 +134,7 @@ public class HomingRocket : SpecialSkill {
 		rocket.targetTeam = target.GetTeam();
 		rocket.gameManager = tower.GetGameManager();
 		
-		rocket.damage =(int) Random.Range(damageMin, damageMax+1);
+		rocket.damage = Random.Range(damageMin, damageMax+1);
 		
 		 tower.GetGameManager().OnUseRocket();
 		

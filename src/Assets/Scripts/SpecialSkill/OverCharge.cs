@@ -69,7 +69,7 @@ public class OverCharge : SpecialSkill {
 			if(nearUnit!=null && !  nearUnit.IsFly()  && nearUnit.IsShowed() )
 			{
 				
-				int damage = (int)Random.Range(damageMin, damageMax+1);
+				int damage = Random.Range(damageMin, damageMax+1);
 				
 				nearUnit.OnAttacked(damage, 1);											
 			}

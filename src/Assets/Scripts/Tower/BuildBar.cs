@@ -22,15 +22,15 @@ public class BuildBar : MonoBehaviour {
 		if (time <= 0){
 			Destroy(gameObject);
 		}else{
-			SetPercent(1 - (float)time/maxTime);
+			SetPercent(1 - time/maxTime);
 		}
 		UpdatePostiton();
 	}
 
 	void UpdatePostiton(){
 		Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
-		transform.localPosition = new Vector3((float)screenPos.x*height*1f/Screen.height, 
-		                                   (float)screenPos.y*height*1f/Screen.height + 10, 0);
+		transform.localPosition = new Vector3(screenPos.x*height*1f/Screen.height, 
+		                                   screenPos.y*height*1f/Screen.height + 10, 0);
 	}
 	
 	public void SetPercent(float percent){

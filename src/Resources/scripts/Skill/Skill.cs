@@ -94,8 +94,7 @@ public class Skill : MonoBehaviour
 
     protected void UpdateTopRect()
     {
-        float a = coolDownTime / recharge;
-        topRect.fillAmount = a;
+        topRect.fillAmount = coolDownTime / recharge;
     }
 
     public void SetUsed()
@@ -172,7 +171,7 @@ public class Skill : MonoBehaviour
     {
         if (active)
         {
-            icon.transform.localPosition = activeScale;
+            icon.transform.localPosition = activePosition;
             background.spriteName = "skill_bottom_selected";
         }
         else

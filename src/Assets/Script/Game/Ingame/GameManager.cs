@@ -655,8 +655,8 @@ public class GameManager : MonoBehaviour {
 			bonusObj.transform.parent = healthBarGroup;
 			bonusObj.transform.localScale = new Vector3(1, 1, 1);
 		
-			Vector3 center = new Vector3((float) screenCenter.x/Screen.height*root.manualHeight, 
-				(float) screenCenter.y/Screen.height*root.manualHeight, 0);
+			Vector3 center = new Vector3(screenCenter.x/Screen.height*root.manualHeight, 
+				screenCenter.y/Screen.height*root.manualHeight, 0);
 			bonusObj.transform.localPosition = center;
 			bonusObj.GetComponent<GoldIncome>().SetGold(bonusGold);
 		}
@@ -1634,7 +1634,7 @@ public class GameManager : MonoBehaviour {
 	
 	Vector3 GetScreenIncommingPos(Vector3 pos) {
 		int padding = 60;
-		pos = new Vector3((float)pos.x/Screen.height*root.manualHeight, (float)pos.y/Screen.height*root.manualHeight, 0);
+		pos = new Vector3(pos.x/Screen.height*root.manualHeight, pos.y/Screen.height*root.manualHeight, 0);
 		if(pos.x > NGUIConfig.SCREEN_WIDTH - padding) {
 			pos.x = NGUIConfig.SCREEN_WIDTH - padding;
 		}

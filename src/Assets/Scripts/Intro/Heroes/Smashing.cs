@@ -41,7 +41,7 @@ public class Smashing : HeroSkill
 			Unit u = c.gameObject.GetComponent<Unit>();
 			if(u != null && u.GetTeam() < 0)
 			{
-				u.SetStun((int)time);
+				u.SetStun(time);
 			}
 		}
         
