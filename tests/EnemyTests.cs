@@ -21,7 +21,7 @@ public class EnemyTests
 		go.name = "Rifleman";
 		AllyUnit a = go.GetComponent<AllyUnit>();
 		a.SetSpawnPosition(pos);
-		a.SetMoveRange(15);
+		a.SetMoveRange(Unit.MOVE_RANGE);
 		go.transform.parent = GameManager.instance.allyGroup;
 		p.Do("wait 0.05");
 		return a;

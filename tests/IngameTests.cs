@@ -47,7 +47,7 @@ public class IngameTests
 		Assert.Contains("ObjectInfo/TowerInfo/Range: \"" + range + "\"", shown);
 		GameObject ring = Player.Find("SelectRing");
 		Assert.True(ring.activeSelf);
-		Assert.Equal(range / 7.4f * 100, ring.transform.localScale.x, 3);
+		Assert.Equal(range / Building.RANGE_RATE * 100, ring.transform.localScale.x, 3);
 		p.Do("tap -10 -10");
 		Assert.Contains("- UI Root/ObjectInfo/TowerInfo/Name", p.Do("wait 1"));
 		Assert.False(ring.activeSelf);

@@ -207,7 +207,7 @@ public class MenuTests
 	public void TheAchievementsBoardPagesThroughEveryAchievement()
 	{
 		Player p = Play.Start("menu");
-		MapSelect.gameData.achievement.completed[1] = true;
+		MapSelect.gameData.achievement.completed[AchievementData.DARING] = true;
 		string board = p.Do("click UI Root/AchievementsButton");
 		string item = "UI Root/AchievementsBoard/Items/AchievementItem(Clone)";
 		Assert.Contains(item + "/Icon [1_disable]", board);
@@ -324,7 +324,7 @@ public class MenuTests
 
 		p.Do("click UI Root/HeroButton");
 		p.Do("click UI Root/HeroBoard/SelectButton");
-		MapSelect.gameData.achievement.completed[0] = true;
+		MapSelect.gameData.achievement.completed[AchievementData.FIRST_BLOOD] = true;
 		Engine.Quit();
 		p = Restart();
 		Assert.Equal(0, MapSelect.gameData.hero);

@@ -19,7 +19,7 @@ public class Citadel : Building
 
   public override void Start(){
     base.Start();
-    fogOfWarRevealer.radius = 10;
+    fogOfWarRevealer.radius = RANGE_FOG;
     UpdateCitadelConfig();
     for (int i = 0; i < MAX_UNIT_COUNT; i++) {
       float deltaX = ((i / 2) - 0.5f) * Barrack.DELTA_POS * 2;
@@ -39,7 +39,7 @@ public class Citadel : Building
 
   public void SpawUnit() {
     bool flag = true;
-    for (int i = 0; i < 4; ++i)
+    for (int i = 0; i < MAX_UNIT_COUNT; ++i)
     {
       if (units[i] == null) {
         GameObject unitObject = Instantiate(GameManager.GetPrefabs(unitName), transform.position, Quaternion.identity) as GameObject;

@@ -14,7 +14,7 @@ public class EncyclopediaData
 		for(int i = 0; i < 4; ++i)
 			towers[i] = 1;
 
-		units = new bool[41];
+		units = new bool[UnitConfig.ENEMY_COUNT];
 	}
 
 	public EncyclopediaData(string jsonStr)
@@ -22,7 +22,7 @@ public class EncyclopediaData
 		towers = new int[4];
 		for(int i = 0; i < 4; ++i)
 			towers[i] = 1;
-		units = new bool[41];
+		units = new bool[UnitConfig.ENEMY_COUNT];
 		
 		var dict = Json.Deserialize(jsonStr) as Dictionary<string, object>;
 		
@@ -86,7 +86,7 @@ public class EncyclopediaData
 		towers = new int[4];
 		for(int i = 0; i < 4; ++i)
 			towers[i] = 1;
-		units = new bool[41];
+		units = new bool[UnitConfig.ENEMY_COUNT];
 
 		var encounters = data["units"] as List<object>;
 		for(int i = 0; i < encounters.Count; ++i)

@@ -76,7 +76,7 @@ public class EnemiesBoard : MonoBehaviour
                 firstButton = button;
             }
 
-            button.gameObject.SetActive (index < 41);
+            button.gameObject.SetActive (index < UnitConfig.ENEMY_COUNT);
 
             if (button.gameObject.activeSelf)
             {

@@ -74,7 +74,7 @@ public class HeroBoard : MonoBehaviour
 
     void InitHeroIcons ()
     {
-        heroIcons = new UISprite[6];
+        heroIcons = new UISprite[GameData.HERO_COUNT];
         for (int i = 0; i < GameData.HERO_COUNT; i++)
         {
             string heroName = heroesNames [i];
@@ -92,7 +92,7 @@ public class HeroBoard : MonoBehaviour
 
     void UpdateHeroIcons ()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < GameData.HERO_COUNT; i++)
         {
             int color = MapSelect.gameData.enabledHero ? 255 : 100;
             heroIcons [i].color = new Color (color, color, color, 255);

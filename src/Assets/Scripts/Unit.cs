@@ -475,7 +475,7 @@ public virtual IEnumerator Attack(Unit target)
 	if (target != null)
 	{
 		int damage = UnityEngine.Random.Range(damageMin, damageMax + 1);
-		if (bulletType < 2)
+		if (bulletType < UnitConfig.BULLET_PROJECT_TILE)
 		{
 			target.OnAttacked(damage, 0, aoe);
 		}
@@ -501,7 +501,7 @@ public virtual void StartAttack()
 	{
 		foreach (ParticleSystem attackParticle in attackParticles)
 		{
-			if (bulletType == 1)
+			if (bulletType == UnitConfig.BULLET_BEEM)
 			{
 				Vector3 targetPosition = target.transform.position + new Vector3(0, 5.0F, 0);
 				ParticleSystemRenderer particleSystemRenderer = attackParticle.renderer as ParticleSystemRenderer;

@@ -129,7 +129,7 @@ public class Asemble : SpecialSkill
         Transform ring = gameManager.selectRing.transform;
         ring.gameObject.SetActive(true);
         ring.position = transform.position + new Vector3(0, 2, 0);
-        ring.localScale = new Vector3(((float)rangeOAM / 7.4f) * 100, 1, ((float)rangeOAM / 7.4f) * 100);
+        ring.localScale = new Vector3(((float)rangeOAM / Building.RANGE_RATE) * 100, 1, ((float)rangeOAM / Building.RANGE_RATE) * 100);
         movingFlag = true;
     }
 

@@ -351,7 +351,7 @@ public class Tower : Building
         {
             foreach (ParticleSystem ps in attackParticles)
             {
-                if(bulletType == 1)
+                if(bulletType == UnitConfig.BULLET_BEEM)
                 {
                     BoxCollider boxCollider = target.GetBoxCollider();
                     Vector3 endPos = target.transform.position + boxCollider.center + new Vector3(0.0f, boxCollider.size.y / 2, 0.0f);

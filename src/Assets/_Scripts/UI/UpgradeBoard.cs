@@ -21,7 +21,7 @@ public class UpgradeBoard : MonoBehaviour
         int buildingType = building.GetBuildingType();
         int upgradeLevel = levelConfig.GetUpgradeLevels()[buildingType - 1] - 1;//math max level
         UISprite sprite;
-        if (level < 2) // general upgrade
+        if (level < Building.SPECIAL_LEVEL) // general upgrade
         {
             UILabel cost = upgradeButton.transform.FindChild("cost").GetComponent<UILabel>();
             UISprite upgradeButtonBg = upgradeButton.transform.FindChild("Background").GetComponent<UISprite>();
@@ -54,7 +54,7 @@ public class UpgradeBoard : MonoBehaviour
 
             cost.text = "" + costValue;
         }
-        else if (level == 2)//special upgrade
+        else if (level == Building.SPECIAL_LEVEL)//special upgrade
         {
             for (int i = 0; i < 2; i++)
             {
@@ -88,10 +88,10 @@ public class UpgradeBoard : MonoBehaviour
             }
 
         }
-        upgradeButton.SetActive(level < 2);
+        upgradeButton.SetActive(level < Building.SPECIAL_LEVEL);
         foreach (GameObject highButton in highButtons)
         {
-            highButton.SetActive(level == 2);
+            highButton.SetActive(level == Building.SPECIAL_LEVEL);
         }
 
         bool hasMove = false;
@@ -118,7 +118,7 @@ public class UpgradeBoard : MonoBehaviour
         int upgradeLevel = levelConfig.GetUpgradeLevels()[buildingType - 1] - 1;//math max level
         UISprite sprite;
         string upgradeSpriteName = string.Empty;
-        if (level < 2)
+        if (level < Building.SPECIAL_LEVEL)
         {
             if (upgradeButton == markButton)
             {

@@ -437,7 +437,7 @@ public class GameManager : MonoBehaviour {
 	
 	void LoadPrefabs() {
 		prefabs = new Dictionary<string, GameObject>();
-		for(int i = 1; i <= 4; i++) {
+		for(int i = Building.BUILDING_BARRACK; i <= Building.BUILDING_ENERGY; i++) {
 			string name = Building.GetBuildingName(i, 0);
 			GetPrefabs(name);
 		}
@@ -996,7 +996,7 @@ public class GameManager : MonoBehaviour {
 					GameObject obj = Instantiate(GetParticlePrefabs("RootTower"), slot.transform.position, Quaternion.identity) as  GameObject;
 					obj.transform.parent = gridGroup;
 				} else {
-					slot.SetStatus(1);
+					slot.SetStatus(Slot.ACTIVED);
 				}
 				currentSlot.FindChild("Slot").gameObject.SetActive(false);
 								
@@ -1079,7 +1079,7 @@ public class GameManager : MonoBehaviour {
 			building.transform.rotation = oldBuilding.transform.rotation;
 			building.SetCost(oldBuilding.GetCost() + cost);
 			
-			if(buildingType == 0) {		
+			if(buildingType == Building.BUILDING_EMPTY_SLOT) {		
 				buildingType = Building.GetBuildingType(name); 
 				building.SetBuildingType(buildingType);
 			} else {
@@ -1175,9 +1175,9 @@ public class GameManager : MonoBehaviour {
 	Vector3 GetBoardPosistion(Vector3 position) {
 		float boardSize = 100;
 		Vector3 screen = Camera.mainCamera.WorldToScreenPoint(position);
-		float virtualWidth = (float)Screen.width*640f/Screen.height;
+		float virtualWidth = (float)Screen.width*NGUIConfig.SCREEN_HEIGHT/Screen.height;
 		
-		screen.y = screen.y / Screen.height  * 640;
+		screen.y = screen.y / Screen.height  * NGUIConfig.SCREEN_HEIGHT;
 		screen.x = screen.x / Screen.width * virtualWidth;
 		
 		if(screen.x < boardSize) {
@@ -1189,8 +1189,8 @@ public class GameManager : MonoBehaviour {
 		if(screen.y < boardSize + 30) {
 			screen.y = boardSize + 30;
 		}
-		if(screen.y > 640 - boardSize - 30) {
-			screen.y = 640 - boardSize - 30;
+		if(screen.y > NGUIConfig.SCREEN_HEIGHT - boardSize - 30) {
+			screen.y = NGUIConfig.SCREEN_HEIGHT - boardSize - 30;
 		}
 		return screen;
 	}
@@ -1214,7 +1214,7 @@ public class GameManager : MonoBehaviour {
 	public void ShowRangeRing(float newRange) {
 		selectRing.SetActive(true);
 		selectRing.transform.position = selectedObject.transform.position + new Vector3(0, 2, 0);
-		selectRing.transform.localScale = new Vector3(newRange/7.4f*100, 1, newRange/7.4f*100);
+		selectRing.transform.localScale = new Vector3(newRange/Building.RANGE_RATE*100, 1, newRange/Building.RANGE_RATE*100);
 	}
 	
 	public void UpdateBoardPostion() {
