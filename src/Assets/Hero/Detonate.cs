@@ -49,6 +49,6 @@ public class Detonate : HeroSkill {
 		mine.SetAoe (this.aoe);
 		mine.SetDamage (this.damage);
 		mine.SetTime (this.time);
-		mine.SetHero(this);
+		mine.SetDetonate(this);
 	}
 }

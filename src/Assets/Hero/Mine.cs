@@ -7,7 +7,7 @@ public class Mine : MonoBehaviour {
 	int aoe = 10;
 	int damage = 60;
 	float time = 20;
-	Detonate hero;
+	Detonate detonate;
 
 	BoxCollider boxCollider;
 	float delta = 0.1f;
@@ -50,8 +50,8 @@ public class Mine : MonoBehaviour {
 		Destroy(this);
 		explodeParticle.GetComponent<ParticleSystem>().Play();
 		Destroy(this.gameObject, 4);
-		if (hero != null) {
-			hero.count --;
+		if (detonate != null) {
+			detonate.count --;
 		}
 	}
 
@@ -67,7 +67,7 @@ public class Mine : MonoBehaviour {
 		this.damage = damage;
 	}
 
-	public void SetHero(Detonate hero) {
-		this.hero = hero;
+	public void SetDetonate(Detonate detonate) {
+		this.detonate = detonate;
 	}
 }

@@ -286,13 +286,13 @@ public class UpgradeBoard : MonoBehaviour
         string skillsFontColor = "FFFFFF";
         if (buildingType == Building.BUILDING_BARRACK)
         {
-            string barrackOld = UnitConfig.GetBarrackUnit(nextTowerName);
-            string barrackNew = UnitConfig.GetBarrackUnit(oldTowerName);
-            info = "Life: " + GetColor(UnitConfig.GetUnitHealth(barrackNew), UnitConfig.GetUnitHealth(barrackOld)) + UnitConfig.GetUnitHealth(barrackOld);
+            string barrackNew = UnitConfig.GetBarrackUnit(nextTowerName);
+            string barrackOld = UnitConfig.GetBarrackUnit(oldTowerName);
+            info = "Life: " + GetColor(UnitConfig.GetUnitHealth(barrackOld), UnitConfig.GetUnitHealth(barrackNew)) + UnitConfig.GetUnitHealth(barrackNew);
 
-            info += "[-]\nDamage: " + GetColor(UnitConfig.GetUnitDamageMin(barrackNew), UnitConfig.GetUnitDamageMin(barrackOld)) + UnitConfig.GetUnitDamageMin(barrackOld) + "-" + UnitConfig.GetUnitDamageMax(barrackOld);
+            info += "[-]\nDamage: " + GetColor(UnitConfig.GetUnitDamageMin(barrackOld), UnitConfig.GetUnitDamageMin(barrackNew)) + UnitConfig.GetUnitDamageMin(barrackNew) + "-" + UnitConfig.GetUnitDamageMax(barrackNew);
 
-            info += "[-]\nArmor: " + GetColor(UnitConfig.GetUnitArmor(barrackNew), UnitConfig.GetUnitArmor(barrackOld)) + UnitConfig.GetUnitArmor(barrackOld);
+            info += "[-]\nArmor: " + GetColor(UnitConfig.GetUnitArmor(barrackOld), UnitConfig.GetUnitArmor(barrackNew)) + UnitConfig.GetUnitArmor(barrackNew);
 
             info += "[-]\nRespawn: " + GetColor(-UnitConfig.GetBarrackRespawn(oldTowerName), -UnitConfig.GetBarrackRespawn(nextTowerName)) + UnitConfig.GetBarrackRespawn(nextTowerName);
         }

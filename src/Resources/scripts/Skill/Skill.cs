@@ -9,8 +9,8 @@ public class Skill : MonoBehaviour
     public const string BOMBARD = "Bombard";
     public const string MOBITURRET = "MobilTurret";
     public const string OVERCHARGE = "Overcharge";
-    private Vector3 originScale = new Vector3(1, 1, 1);
-    private Vector3 activeScale = new Vector3(1.2f, 1.2f, 1);
+    private Vector3 originPosition = new Vector3(1, 1, 1);
+    private Vector3 activePosition = new Vector3(1.2f, 1.2f, 1);
     public GameManager gameManager;
     protected int level;
     protected float coolDownTime;
@@ -35,9 +35,9 @@ public class Skill : MonoBehaviour
         icon = transform.FindChild("Icon").GetComponent<UISprite>();
         background = transform.FindChild("Background").GetComponent<UISprite>();
 
-        originScale = icon.transform.localPosition;
-        activeScale = originScale + new Vector3(0, 6, 0);
-        canUsePosition = originScale + new Vector3(0, 3, 0);
+        originPosition = icon.transform.localPosition;
+        activePosition = originPosition + new Vector3(0, 6, 0);
+        canUsePosition = originPosition + new Vector3(0, 3, 0);
         UpdateTopRect();
 
         config = UnitConfig.GetSkillConfig(name);
@@ -104,7 +104,7 @@ public class Skill : MonoBehaviour
         topRect.gameObject.SetActive(true);
         button.enabled = false;
         icon.color = new Color(0.6f, 0.6f, 0.6f, 1);
-        icon.transform.localPosition = originScale;
+        icon.transform.localPosition = originPosition;
         UpdateTopRect();
     }
 
@@ -182,7 +182,7 @@ public class Skill : MonoBehaviour
             }
             else
             {
-                icon.transform.localPosition = originScale;
+                icon.transform.localPosition = originPosition;
             }
             background.spriteName = "skill_bottom_diselected";
         }
